@@ -1,0 +1,9 @@
+namespace AlneDor.Model
+{
+    /// <summary>
+    /// Has no members.
+    /// </summary>
+    public class MyClass
+    {
+    }
+}

@@ -1,0 +1,149 @@
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using AlneDor.Model;
+
+namespace AlneDor.Services
+{
+    public class ServiceBase
+    {
+        /// <summary>
+        /// A null input yields null rather than an empty ResourceApi.
+        /// </summary>
+        protected ResourceApi GetPodCastList(string content)
+        {
+            if (content == null)
+                return null;
+            
+            return JsonConvert.DeserializeObject<ResourceApi>(content);
+        }
+
+        /// <summary>
+        /// The content is one announcement object, not an array, so at most one item is returned.
+        /// If parsing fails, the collection is empty.
+        /// </summary>
+        protected ObservableCollection<Announcements> GetAnnouncementsList(string content)
+        {
+            ObservableCollection<Announcements> items = new ObservableCollection<Announcements>();
+
+            try
+            {
+                var temp = JsonConvert.DeserializeObject<Announcements>(content);
+                items.Add(temp);
+            }
+            catch (Exception)
+            {
+            }
+
+            return items;
+        }
+
+        protected List<int> GetAnnouncementsIDList(string content)
+        {
+            var items = new List<int>();
+
+            // This parse is outside the try, so malformed JSON throws to the caller. A non-integer
+            // element only ends the loop, and the IDs read before it are kept.
+            JArray token = JArray.Parse(content);
+
+            try
+            {
+                foreach (JToken secretToken in token)
+                {
+                    items.Add(secretToken.ToObject<int>());
+                }
+            }
+            catch (Exception)
+            {
+            }
+
+            return items;
+        }
+
+        protected ObservableCollection<Event> GetEventsList(string content)
+        {
+            // This parse is outside the try, so malformed JSON throws. If any event fails inside
+            // the loop, the events read so far are returned and the rest are dropped. One such
+            // failure is a missing "eventCategoryIDs".
+            JObject jContent = JObject.Parse(content);
+            var eventCategories = jContent["events"];
+            ObservableCollection<Event> items = new ObservableCollection<Event>();
+
+            try
+            {
+                foreach (var evt in jContent["events"]["event"])
+                {
+                    Event item = new Event();
+                    item.Id = (string)evt["id"];
+                    item.Name = (string)evt["name"];
+                    item.City = (string)evt["city"];
+                    item.State = (string)evt["state"];
+                    item.StartDate = (string)evt["startDate"];
+                    item.EndDate = (string)evt["endDate"];
+                    item.regLink = (string)evt["regLink"];
+                    item.Latitude = (string)evt["Latitude"];
+                    item.Longitude = (string)evt["Longitude"];
+                    item.EventCategoryIds = evt["eventCategoryIDs"].ToObject<ObservableCollection<int>>();
+                    items.Add(item);
+                }
+            }
+            catch (Exception)
+            {
+            }
+
+            return items;
+        }
+
+        protected ObservableCollection<EventCategory> GetEventsCategoriesList(string content)
+        {
+            // Same parse-outside-try rule as the events list. A category whose "eventCategoryID"
+            // is absent or non-numeric ends the loop.
+            JObject jContent = JObject.Parse(content);
+            var eventCategories = jContent["events"];
+            ObservableCollection<EventCategory> items = new ObservableCollection<EventCategory>();
+
+            try {
+                foreach (var evt in jContent["events"]["eventCategories"])
+                {
+                    EventCategory element = new EventCategory();
+                    element.EventCategoryId = (int)evt["eventCategoryID"];
+                    element.DisplayName = (string)evt["displayName"];
+                    items.Add(element);
+                }
+            }
+            catch (Exception)
+            {
+            }
+
+            return items;
+        }
+
+        /// <summary>
+        /// Same parsing as GetEventsCategoriesList, but it returns a plain List.
+        /// </summary>
+        protected List<EventCategory> GetRegularListEventCategoriesFromJson(string content)
+        {
+            JObject jContent = JObject.Parse(content);
+            var eventCategories = jContent["events"];
+            List<EventCategory> items = new List<EventCategory>();
+
+            try
+            {
+                foreach (var evt in jContent["events"]["eventCategories"])
+                {
+                    EventCategory element = new EventCategory();
+                    element.EventCategoryId = (int)evt["eventCategoryID"];
+                    element.DisplayName = (string)evt["displayName"];
+                    items.Add(element);
+                }
+            }
+            catch (Exception)
+            {
+            }
+
+            return items;
+        }
+    }
+}

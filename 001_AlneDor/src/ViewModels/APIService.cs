@@ -1,0 +1,209 @@
+using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.Linq;
+using System.Net.Http;
+using System.Net.Http.Headers;
+using System.Threading.Tasks;
+using Microsoft.AppCenter.Crashes;
+using Newtonsoft.Json.Linq;
+using AlneDor.Model;
+using Xamarin.Forms;
+using System.ComponentModel;
+using AlneDor.Helpers;
+using System.Runtime.CompilerServices;
+
+namespace AlneDor.ViewModels
+{
+    public class APIService : Services.ServiceBase
+    {
+        #region  **********  Public Interface for Getting Posts  **********
+        #region  Get Events Functions
+
+        internal static string apiReturnValue;
+        private IAuthenticatorService authService;
+        public APIService([CallerMemberName]string callerName = "")
+        {
+            authService = DependencyService.Get<IAuthenticatorService>();
+        }
+
+        internal async Task<ObservableCollection<Event>> GetEventsAll()
+        {
+            apiReturnValue = await GetAPIInfo(authService.Token, true, new Uri("https://api.alnedor.example/Update/GetLatestEverythingPublic"));
+            return GetEventInfo();
+        }
+        #endregion
+        #region  Get Events Category Functions
+        internal async Task<ObservableCollection<EventCategory>> GetEventsCategoryAll()
+        {
+            apiReturnValue = await GetAPIInfo(authService.Token, true, new Uri("https://api.alnedor.example/Update/GetLatestEverythingPublic"));
+            return GetEventCategoryInfo();
+        }
+        #endregion
+
+        #region  Get Regular List Event Category Functions
+        internal async Task<List<EventCategory>> GetRegularListEventCategoriesAll()
+        {
+            apiReturnValue = await GetAPIInfo(authService.Token, true, new Uri("https://api.alnedor.example/Update/GetLatestEverythingPublic"));
+            return GetRegularListEventCategories();
+        }
+        #endregion
+        #region  Get Podcasts Functions
+        internal async Task<PodCast> GetPodCastsAll(string token)
+        {
+            if (!string.IsNullOrEmpty(token))
+            {
+                apiReturnValue = await GetAPIInfo(token, false, new Uri("https://api.alnedor.example/Update/GetLatestEverything"));
+            }
+            apiReturnValue = await GetAPIInfo(token, true, new Uri("https://api.alnedor.example/Update/GetLatestEverythingPublic"));
+            await GetPodCastsInfo();
+            return null;
+        }
+
+        #endregion
+        #region Get Widget Response
+
+        internal async Task<T> GetApiInfo<T>(string token)
+        {
+            if (!string.IsNullOrEmpty(token))
+            {
+                apiReturnValue = await GetAPIInfo(token, false, new Uri("https://api.alnedor.example/Update/GetLatestEverything"));
+                ResourceApi allApiforResult = await GetPodCastsInfo();
+                return GetTValue<T>(allApiforResult);
+            }
+            apiReturnValue = await GetAPIInfo(token, true, new Uri("https://api.alnedor.example/Update/GetLatestEverythingPublic"));
+            ResourceApi allApiforResults = await GetPodCastsInfo();
+            return GetTValue<T>(allApiforResults);
+        }
+
+        private T GetTValue<T>(ResourceApi result)
+        {
+            var propertiesarray = result.GetType().GetProperties();
+            Type t = typeof(T);
+            return (T)propertiesarray.FirstOrDefault(prop => prop.PropertyType.Name == t.Name).GetValue(result, null);
+
+        }
+        #endregion
+        #region Get Announcements Functions
+        internal async Task<ObservableCollection<Model.Announcements>> GetAnnouncementsAll()
+        {
+            var announce = new ObservableCollection<Announcements>();
+            // Get the ids for the announcments.
+            String response = await GetAPIInfo(authService.Token, true, new Uri(Constants.AnnouncementsIdAPI));
+            List<int> ints = new List<int>(GetAnnouncementsIDList(response));
+            foreach (int id in ints)
+            {
+                // For each valid Id, get the announcement and add it to the list and return it.
+                String stemp = await GetAPIInfo(authService.Token, true, new Uri(Constants.AnnouncementsDataAPI + id.ToString()));
+                ObservableCollection<Announcements> observanctements = GetAnnouncementsList(stemp);
+
+                if (observanctements != null)
+                {                   
+                    foreach (Announcements ann in observanctements)
+                    {
+                        announce.Add(ann);
+                    }                    
+                }
+            }
+            return announce;
+        }
+        #endregion
+        
+        #endregion
+        private static async Task<string> GetAPIInfo(string token, bool IsPublic, Uri baseAddress, [CallerMemberName]string callerName = "")
+        {
+            string retContent = "";
+            IDeviceService devService = DependencyService.Get<IDeviceService>();
+            try
+            {
+                using (HttpClient httpClient = new HttpClient())
+                {
+                    if (!IsPublic)
+                    {
+                        httpClient.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", token);
+                    }
+                    httpClient.DefaultRequestHeaders.Add("DeviceId", devService.DeviceInfo.DeviceId);
+                    httpClient.DefaultRequestHeaders.Add("AppVersion", devService.DeviceInfo.AppVersion);
+                    httpClient.DefaultRequestHeaders.UserAgent.Add(new ProductInfoHeaderValue("OperatingSystemName", devService.DeviceInfo.OperatingSystemName));
+                    httpClient.DefaultRequestHeaders.UserAgent.Add(new ProductInfoHeaderValue("OperatingSystemVersionNbr", devService.DeviceInfo.OperatingSystemVersionNbr));
+                    httpClient.DefaultRequestHeaders.UserAgent.Add(new ProductInfoHeaderValue("DeviceTypeName", devService.DeviceInfo.DeviceTypeName));
+                    httpClient.DefaultRequestHeaders.UserAgent.Add(new ProductInfoHeaderValue("DeviceManufactureName", devService.DeviceInfo.DeviceManufactureName?.Replace(" ", "")));
+                    httpClient.DefaultRequestHeaders.UserAgent.Add(new ProductInfoHeaderValue("OperatingSystemDeviceId", devService.DeviceInfo.OperatingSystemDeviceId));
+                    try
+                    {
+                        HttpResponseMessage response = await httpClient.GetAsync(baseAddress);
+                        if (response.IsSuccessStatusCode)
+                        {
+                            retContent = await response.Content.ReadAsStringAsync();
+                        }
+                        else
+                        {
+                            var thisDict = new Dictionary<string, string> { { "Caller", callerName }, { "Status code", response.StatusCode.ToString() } };
+                            Crashes.TrackError(new Exception("httpClient.GetAsync problem"), thisDict);
+                        }
+                       
+                    }
+                    catch (Exception ex)
+                    {
+                        var thisDict = new Dictionary<string, string> { { "Caller", callerName }, { "Problem", "Completely crashed" } };
+                        Crashes.TrackError(ex, thisDict);
+                    }
+                }
+            }
+
+            catch (Exception ex)
+            {
+                var thisDict = new Dictionary<string, string> { { "Caller", callerName }, { "Problem", "Completely crashed" } };
+                Crashes.TrackError(ex, thisDict);
+            }
+            if (!IsPublic)
+            {
+                CheckAPIResultForErrorMessage(retContent);
+            }
+            return retContent;
+        }
+
+        internal async Task<ResourceApi> GetPodCastsInfo()
+        {
+            return GetPodCastList(apiReturnValue);
+        }
+
+        internal ObservableCollection<Model.Event> GetEventInfo()
+        {
+            var eventlist = new ObservableCollection<Model.Event>();
+            return GetEventsList(apiReturnValue);
+        }
+        internal ObservableCollection<Model.EventCategory> GetEventCategoryInfo()
+        {
+            var eventlist = new ObservableCollection<Model.EventCategory>();
+            return GetEventsCategoriesList(apiReturnValue);
+        }
+
+        internal List<EventCategory> GetRegularListEventCategories()
+        {
+            return GetRegularListEventCategoriesFromJson(apiReturnValue) ?? new List<EventCategory>();
+        }
+
+        internal async Task<ResourceApi> FeaturedResources(string token)
+        {
+            bool IsPublic = string.IsNullOrEmpty(token);
+            apiReturnValue = await GetAPIInfo(token, IsPublic,new Uri(!IsPublic ? "https://api.alnedor.example/Update/GetLatestEverything":"https://api.alnedor.example/Update/GetLatestEverythingPublic"));
+
+            return await GetPodCastsInfo();
+        }
+
+        internal async Task<string> FeaturedSave(string token)
+        {
+            bool IsPublic = string.IsNullOrEmpty(token);
+            apiReturnValue = await GetAPIInfo(token, IsPublic, new Uri(!IsPublic ? "https://api.alnedor.example/Update/GetLatestEverything" : "https://api.alnedor.example/Update/GetLatestEverythingPublic"));
+
+            return apiReturnValue;
+
+        }
+        protected static bool CheckAPIResultForErrorMessage(string apiReturnString)
+        {
+            return apiReturnString.Contains("\"errorMessage\"");
+        }
+    }
+
+}

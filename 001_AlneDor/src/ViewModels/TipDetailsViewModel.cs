@@ -1,0 +1,130 @@
+using System;
+using System.Threading.Tasks;
+using AlneDor.Model;
+using System.Windows.Input;
+using AlneDor.Services;
+using Xamarin.Forms;
+
+namespace AlneDor.ViewModels
+{
+    public class TipDetailsViewModel : BaseViewModel
+    {
+        public Tip CurrentTip { get; set; }
+        public bool _isSaved;
+        public bool IsSaved
+        {
+            get => _isSaved;
+            set
+            {
+                _isSaved = value;
+                OnPropertyChanged(nameof(IsSaved));
+            }
+        }
+        
+        private string _imageSaved;
+
+        public string ImageSaved
+        {
+            get => _imageSaved;
+            set
+            {
+                _imageSaved = value;
+                OnPropertyChanged(nameof(ImageSaved));
+            }
+        }
+
+        private string _savedText;
+        public string SavedText
+        {
+            get => _savedText;
+            set
+            {
+                _savedText = value;
+                OnPropertyChanged(nameof(SavedText));
+            }
+        }
+
+        Command saveTipCommand;
+
+        public Command SaveTipCommand
+        {
+            get { return saveTipCommand ?? (saveTipCommand = new Command(async () => await saveTipAsync())); }
+        }
+
+        public ICommand BackCommand { get; set; }
+
+        public TipDetailsViewModel(Tip tip, Page page) : base(page)
+        {
+            Title = "";
+            Icon = "Tips.png";
+            BackCommand = new Command(async () =>
+            {
+                BackCommandMethod();
+            });
+
+            CurrentTip = tip;
+
+            // A null tip means the featured tip held by the service is shown instead.
+            if(tip is null)
+            {
+                tip = CurrentTip = TipsAPIService.Instance.FeaturedTip;
+            }
+            else
+            {
+                var dbt = Database.GetItemAsync(tip.DataID).Result;
+            }
+            
+
+            ItemSaved();
+        }
+
+        /// <summary>
+        /// Keeps the label, star image and flag in step with CurrentTip.Saved after every change.
+        /// </summary>
+        void ItemSaved()
+        {
+            SavedText = CurrentTip.Saved ? "Saved" : "Save";
+            ImageSaved = CurrentTip.Saved ? "TipsStar" : null;
+            IsSaved = CurrentTip.Saved;
+        }
+
+        async Task saveTipAsync()
+        {
+            // Removing asks for confirmation first. Saving happens at once without asking.
+            if (CurrentTip.Saved)
+            {
+                if( await _current.DisplayAlert("Remove", "Remove saved item?", "OK", "Cancel"))
+                {
+                    CurrentTip.Saved = false;
+                    await Database.SaveItemAsync(CurrentTip, nameof(saveTipAsync));
+                    ItemSaved();
+                    // The service keeps its own featured tip object, so its flag is set here to
+                    // match. Otherwise the featured view would still show the tip as saved.
+                    if (CurrentTip.IsFeaturedTip)
+                    {
+                        TipsAPIService.Instance.FeaturedTip.Saved = CurrentTip.Saved;
+                    }
+                }
+            }
+            else
+            {
+                CurrentTip.Saved = true;
+                // The save time is recorded in UTC.
+                CurrentTip.SavedDateTime = DateTime.UtcNow;
+                await Database.SaveItemAsync(CurrentTip, nameof(saveTipAsync));
+                ItemSaved();
+            }
+        }
+
+        public async void BackCommandMethod()
+        {
+            try
+            {
+                await Application.Current.MainPage.Navigation.PopModalAsync();
+            }
+            catch (Exception)
+            {
+            }
+        }
+    }
+}

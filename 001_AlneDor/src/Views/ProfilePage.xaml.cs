@@ -1,0 +1,19 @@
+using Xamarin.Forms;
+using AlneDor.Tools;
+using AlneDor.Interfaces;
+
+namespace AlneDor.Views
+{
+    public partial class ProfilePage : BaseContentPage
+    {
+        public ProfilePage()
+        {
+            InitializeComponent();
+            // The XAML sets neither, so these are the page's only title and icon.
+            Title = "INFO";
+            Icon = "TabInfo";
+
+
+        }
+    }
+}

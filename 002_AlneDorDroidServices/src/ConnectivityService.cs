@@ -1,0 +1,56 @@
+namespace AlneDor.Droid.Services
+{
+    // Import namespaces
+    using Android.App;
+    using Android.Net;
+    using AlneDor.Services;
+
+    public class ConnectivityService : IConnectivity
+    {
+        //Added Singleton implimentation
+        public static IConnectivity Instance { get; } = new ConnectivityService();
+        
+        #region Constructors
+
+        // Instantiate new instance of ConnectivityService
+        public ConnectivityService()
+        {
+            this.m_Manager = (ConnectivityManager)Application.Context.GetSystemService(Application.ConnectivityService);
+        }
+        #endregion
+
+        #region Properties
+        /// <summary>
+        /// Only Wifi and Mobile are told apart. Any other connected type, such as Ethernet, and any
+        /// disconnected state are both reported as None.
+        /// </summary>
+        public Connection? ConnectionType
+        {
+            get
+            {
+                // The active network is read on every access, so the value reflects the current
+                // state rather than a cached one.
+                var Network = this.m_Manager.ActiveNetworkInfo;
+
+                if (Network?.IsConnected == true)
+                {
+                    switch (Network.Type)
+                    {
+                        case ConnectivityType.Wifi:
+                            return Connection.Wifi;
+                        case ConnectivityType.Mobile:
+                            return Connection.Cellular;
+                    } 
+                }
+
+                return Connection.None;
+            }
+        }
+        #endregion
+
+        #region Private Fields
+        private readonly ConnectivityManager m_Manager;
+        #endregion
+    }
+    
+}
