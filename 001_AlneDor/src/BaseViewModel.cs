@@ -11,16 +11,11 @@ using AlneDor.Model.DAO;
 using AlneDor.Services;
 using AlneDor.Helpers;
 using AlneDor.Controls;
-using ActiveDirectoryAuthHander;
-using AlneDor.Exceptions.Api;
-using AlneDor.Exceptions;
 using Microsoft.AppCenter.Crashes;
 using System.IO;
 using Xamarin.Forms.PlatformConfiguration;
 using AlneDor.Views;
 using System.Net.Http;
-using ActiveDirectoryAuthHander.Exceptions;
-using AlneDor.Exceptions.Authorization;
 using Xamarin.Essentials;
 using AlneDor.Data.Repositories;
 using AlneDor.Model;
@@ -491,7 +486,7 @@ namespace AlneDor
                     {
                         MemoryStream memory = null;
                         item.CurrentImage = path;
-                        item.ImageThumb = path.GetFileImage(item.fileRequiresLogin, out memory);
+                        item.ImageThumb = path.GetFileImage(item.fileRequiresLogin, ref memory);
                         item.MemoryImage = memory;
                     }
                     else if (path != null)

@@ -1,5 +1,6 @@
 using AlneDor.Model;
 using Xamarin.Forms;
+using Image = Xamarin.Forms.Image;
 using System.Collections;
 using System.Runtime.CompilerServices;
 
@@ -126,7 +127,7 @@ namespace AlneDor.Controls
 
             foreach (object item in ItemsSource)
             {
-                View content = (View)_template.CreateContent();
+                Xamarin.Forms.View content = (Xamarin.Forms.View)_template.CreateContent();
                 content.BindingContext = item;
                 _content.Children.Add(content);
             }

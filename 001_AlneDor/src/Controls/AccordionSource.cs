@@ -30,6 +30,6 @@ namespace AlneDor.Controls
         /// Items to be loaded in content area of accordion item
         /// </summary>
         /// <value>The content items.</value>
-        public View ContentItems { get; set; }
+        public Xamarin.Forms.View ContentItems { get; set; }
     }
 }

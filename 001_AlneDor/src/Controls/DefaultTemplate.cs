@@ -2,6 +2,7 @@ using System;
 using System.Runtime.CompilerServices;
 
 using Xamarin.Forms;
+using Image = Xamarin.Forms.Image;
 using AlneDor.Model;
 using AlneDor.Helpers;
 
@@ -40,12 +41,12 @@ namespace AlneDor.Controls
             Children.Add(text, 1, 0);
 
             GestureRecognizers.Add(
-                new TapGestureRecognizer(new Action<View>((args) =>
+                new TapGestureRecognizer(new Action<Xamarin.Forms.View>((args) =>
                 {
 
                     // Sends the row's ChecklistItems as the message sender; subscribers of
                     // "CheckItem" decide what happens.
-                    MessagingCenter.Send((object)((View)args).BindingContext, "CheckItem");
+                    MessagingCenter.Send((object)((Xamarin.Forms.View)args).BindingContext, "CheckItem");
                     return;
                 })));
 

@@ -24,7 +24,7 @@ namespace AlneDor.Helpers
         /// value is an image URL. Returns null when loading fails. For private images, streamImage
         /// also receives the fetched bytes.
         /// </summary>
-        public static object GetFileImage(string value, bool isPrivate, ref MemoryStream streamImage)
+        public static object GetFileImage(this string value, bool isPrivate, ref MemoryStream streamImage)
         {
             ImageSource imageSource = null;
 

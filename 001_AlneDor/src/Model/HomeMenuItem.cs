@@ -2,21 +2,6 @@ using System;
 
 namespace AlneDor.Model
 {
-    public enum MenuType
-    {
-        BrandArmor,
-        Support,
-        Dashboard,
-        ValorPage,
-        OkApp,
-        Resources,
-        FeaturedResources,
-        MyLibrary,
-        PagerSetup,
-        Setup911
-
-    }
-
     /// <summary>
     /// Menu entry; defaults to the dashboard type.
     /// </summary>

@@ -56,7 +56,7 @@ namespace AlneDor.ViewModels
 					MenuType = MenuType.Dashboard,
 					Title = "HOME",
 					Icon = "TabHome",
-					Type = typeof(Views.DashboardPage),
+					Type = typeof(Views.AlneDorMainAndroidPage),
 					Id = 1
 				},
 				new HomeMenuItem {

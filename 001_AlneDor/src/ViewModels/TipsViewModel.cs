@@ -1,7 +1,6 @@
 using System;
 using System.Collections.ObjectModel;
 using System.Linq;
-using AlneDor.Extensions;
 using AlneDor.Model;
 using AlneDor.Services;
 using AlneDor.Views;

@@ -1,5 +1,4 @@
 using Xamarin.Forms;
-using AlneDor.Extensions;
 using AlneDor.Services;
 
 namespace AlneDor.ViewModels

@@ -7,7 +7,7 @@ namespace AlneDor.Views
 {
     public partial class MenuPage : ContentPage
     {
-        RootPage root;
+        MasterMenu root;
         List<HomeMenuItem> menuItems;
         /// <summary>
         /// Leaves root null and attaches no selection handler, so this page never navigates.
@@ -17,7 +17,7 @@ namespace AlneDor.Views
             InitializeComponent();
         }
 
-        public MenuPage(RootPage root)
+        public MenuPage(MasterMenu root)
         {
             this.root = root;
             InitializeComponent();

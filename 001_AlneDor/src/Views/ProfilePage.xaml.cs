@@ -1,6 +1,4 @@
 using Xamarin.Forms;
-using AlneDor.Tools;
-using AlneDor.Interfaces;
 
 namespace AlneDor.Views
 {

@@ -14,7 +14,7 @@ namespace AlneDor.Views
         public iOSTabbedPage()
         {
             InitializeComponent();
-            tabHomePage = new AlneDorNavigationPage(new DashboardPage()) { Title = "HOME", Icon = "TabHome" };
+            tabHomePage = new AlneDorNavigationPage(new AlneDorMainAndroidPage()) { Title = "HOME", Icon = "TabHome" };
             tabResourcesPage = new AlneDorNavigationPage(new ResourcesPage()) { Title = "RESOURCES", Icon = "TabResources" };
             Children.Add(tabHomePage);
             Children.Add(tabResourcesPage);

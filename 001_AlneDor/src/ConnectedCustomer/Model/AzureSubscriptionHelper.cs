@@ -1,5 +1,4 @@
 using System;
-using ConnectedCustomer.Services;
 
 namespace ConnectedCustomer.Model
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.ObjectModel;
 using System.Threading.Tasks;
-using AlneDor.Resources;
 using AlneDor.Model;
 
 namespace AlneDor.Data.Repositories
