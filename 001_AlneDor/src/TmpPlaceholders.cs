@@ -1,5 +1,4 @@
 // TEMPORARY compile placeholders: each is replaced by its real class (delete the line when you write yours).
-namespace AlneDor.Views { public class MasterMenu : Xamarin.Forms.MasterDetailPage { public System.Threading.Tasks.Task NavigateAsync(AlneDor.Model.MenuType t) => null; } }
 namespace AlneDor.Controls { public class AccordionView : Xamarin.Forms.View { public AccordionView(Xamarin.Forms.DataTemplate t){} public static Xamarin.Forms.BindableProperty ItemsSourceProperty; public Xamarin.Forms.DataTemplate Template; } }
 namespace AlneDor.Views { public class EventsPage : Xamarin.Forms.ContentPage {} }
 namespace AlneDor.View { public class BlogPage : Xamarin.Forms.ContentPage {} }

@@ -20,7 +20,7 @@ namespace AlneDor.Droid.Services
         private AuthenticationContext authContext;
         public AuthenticatorService()
         {
-            this.authContext = new AuthenticationContext("https://adfs.training-portal.example/adfs/", false);
+            this.authContext = new AuthenticationContext(Constants.authority, false);
         }
 
         async Task<AuthenticationResult> IAuthenticatorService.AuthenticateAsync()
@@ -42,7 +42,7 @@ namespace AlneDor.Droid.Services
                 // Cookies and the token cache are cleared first, so every call prompts the user
                 // for credentials instead of reusing an earlier sign-in.
                 await Logout();
-                res = await authContext.AcquireTokenAsync("https://api.training-portal.example/", "YOUR-CLIENT-ID", Constants.returnUri, new PlatformParameters(view));
+                res = await authContext.AcquireTokenAsync(Constants.graphResourceUri, Constants.clientId, Constants.returnUri, new PlatformParameters(view));
 
                 if (res != null && !string.IsNullOrWhiteSpace(res.AccessToken))
                 {

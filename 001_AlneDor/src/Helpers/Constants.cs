@@ -13,20 +13,20 @@ namespace AlneDor.Helpers
         public const string AppCenter_iOS_Secret = "";
         public const string AppCenter_Android_Secret = "APPCENTER_ANDROID_SECRET";
 
-        public const string publicAPI = "https://api.safetyapp.example/Update/GetLatestEverythingPublic";
+        public static string publicAPI = "https://api.safetyapp.example/Update/GetLatestEverythingPublic";
 
-        public const string secureAPI = "https://api.safetyapp.example/Update/GetLatestEverything";
+        public static string secureAPI = "https://api.safetyapp.example/Update/GetLatestEverything";
 
-        public const string authority = "https://adfs.identity.example/adfs/";
+        public static string authority = "https://adfs.identity.example/adfs/";
 
-        public const string graphResourceUri = "https://api.safetyapp.example/";
+        public static string graphResourceUri = "https://api.safetyapp.example/";
 
-        public const string GetBlogAPI = "https://functions.safetyapp.example/GetBlogList";
+        public static string GetBlogAPI = "https://functions.safetyapp.example/GetBlogList";
 
         /// <summary>
         /// Ends in "blogID=", so a blog ID is appended to form the request.
         /// </summary>
-        public const string GetBlogDetailAPI = "https://functions.safetyapp.example/GetBlogByID?blogID=";
+        public static string GetBlogDetailAPI = "https://functions.safetyapp.example/GetBlogByID?blogID=";
 
         public const string clientId = "CLIENT_ID";
 

@@ -46,7 +46,7 @@ namespace AlneDor.ViewModel
                     httpClient.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", Token);
                 }
                 HttpResponseMessage httpresponse = await httpClient.GetAsync(
-                            "https://backend.example/GetBlogByID?blogID=" + BlogID);
+                            Helpers.Constants.GetBlogDetailAPI + BlogID);
 
                 if (httpresponse.IsSuccessStatusCode)
                 {

@@ -78,7 +78,7 @@ namespace AlneDor.ViewModel
                     httpClient.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", Token);
                 }
                 HttpResponseMessage httpresponse = await httpClient.GetAsync(
-                          "https://backend.example/GetBlogList");
+                          Helpers.Constants.GetBlogAPI);
 
                 if (httpresponse.IsSuccessStatusCode)
                 {

@@ -29,14 +29,14 @@ namespace AlneDor.ViewModels
 
         internal async Task<ObservableCollection<Event>> GetEventsAll()
         {
-            apiReturnValue = await GetAPIInfo(authService.Token, true, new Uri("https://api.alnedor.example/Update/GetLatestEverythingPublic"));
+            apiReturnValue = await GetAPIInfo(authService.Token, true, new Uri(Constants.publicAPI));
             return GetEventInfo();
         }
         #endregion
         #region  Get Events Category Functions
         internal async Task<ObservableCollection<EventCategory>> GetEventsCategoryAll()
         {
-            apiReturnValue = await GetAPIInfo(authService.Token, true, new Uri("https://api.alnedor.example/Update/GetLatestEverythingPublic"));
+            apiReturnValue = await GetAPIInfo(authService.Token, true, new Uri(Constants.publicAPI));
             return GetEventCategoryInfo();
         }
         #endregion
@@ -44,7 +44,7 @@ namespace AlneDor.ViewModels
         #region  Get Regular List Event Category Functions
         internal async Task<List<EventCategory>> GetRegularListEventCategoriesAll()
         {
-            apiReturnValue = await GetAPIInfo(authService.Token, true, new Uri("https://api.alnedor.example/Update/GetLatestEverythingPublic"));
+            apiReturnValue = await GetAPIInfo(authService.Token, true, new Uri(Constants.publicAPI));
             return GetRegularListEventCategories();
         }
         #endregion
@@ -53,9 +53,9 @@ namespace AlneDor.ViewModels
         {
             if (!string.IsNullOrEmpty(token))
             {
-                apiReturnValue = await GetAPIInfo(token, false, new Uri("https://api.alnedor.example/Update/GetLatestEverything"));
+                apiReturnValue = await GetAPIInfo(token, false, new Uri(Constants.secureAPI));
             }
-            apiReturnValue = await GetAPIInfo(token, true, new Uri("https://api.alnedor.example/Update/GetLatestEverythingPublic"));
+            apiReturnValue = await GetAPIInfo(token, true, new Uri(Constants.publicAPI));
             await GetPodCastsInfo();
             return null;
         }
@@ -67,11 +67,11 @@ namespace AlneDor.ViewModels
         {
             if (!string.IsNullOrEmpty(token))
             {
-                apiReturnValue = await GetAPIInfo(token, false, new Uri("https://api.alnedor.example/Update/GetLatestEverything"));
+                apiReturnValue = await GetAPIInfo(token, false, new Uri(Constants.secureAPI));
                 ResourceApi allApiforResult = await GetPodCastsInfo();
                 return GetTValue<T>(allApiforResult);
             }
-            apiReturnValue = await GetAPIInfo(token, true, new Uri("https://api.alnedor.example/Update/GetLatestEverythingPublic"));
+            apiReturnValue = await GetAPIInfo(token, true, new Uri(Constants.publicAPI));
             ResourceApi allApiforResults = await GetPodCastsInfo();
             return GetTValue<T>(allApiforResults);
         }
@@ -187,7 +187,7 @@ namespace AlneDor.ViewModels
         internal async Task<ResourceApi> FeaturedResources(string token)
         {
             bool IsPublic = string.IsNullOrEmpty(token);
-            apiReturnValue = await GetAPIInfo(token, IsPublic,new Uri(!IsPublic ? "https://api.alnedor.example/Update/GetLatestEverything":"https://api.alnedor.example/Update/GetLatestEverythingPublic"));
+            apiReturnValue = await GetAPIInfo(token, IsPublic,new Uri(!IsPublic ? Constants.secureAPI : Constants.publicAPI));
 
             return await GetPodCastsInfo();
         }
@@ -195,7 +195,7 @@ namespace AlneDor.ViewModels
         internal async Task<string> FeaturedSave(string token)
         {
             bool IsPublic = string.IsNullOrEmpty(token);
-            apiReturnValue = await GetAPIInfo(token, IsPublic, new Uri(!IsPublic ? "https://api.alnedor.example/Update/GetLatestEverything" : "https://api.alnedor.example/Update/GetLatestEverythingPublic"));
+            apiReturnValue = await GetAPIInfo(token, IsPublic, new Uri(!IsPublic ? Constants.secureAPI : Constants.publicAPI));
 
             return apiReturnValue;
 

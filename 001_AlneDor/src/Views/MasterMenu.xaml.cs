@@ -1,0 +1,35 @@
+using System.Linq;
+using System.Threading.Tasks;
+using AlneDor.Model;
+using AlneDor.ViewModels;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace AlneDor.Views
+{
+    /// <summary>
+    /// The app's main page on Android: the side menu (MenuListViewModel) and the chosen section as
+    /// the detail. It starts on HOME.
+    /// </summary>
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class MasterMenu : MasterDetailPage
+    {
+        private readonly MenuListViewModel menu;
+
+        public MasterMenu()
+        {
+            InitializeComponent();
+            Master.BindingContext = menu = new MenuListViewModel(this);
+            menu.Selected = menu.MenuList.First();
+
+            // A push notification that launched the app opens its section.
+            MessagingCenter.Subscribe<string>(this, "OpenTips", id => menu.SetMenuPage(typeof(TipsPage)));
+        }
+
+        public Task NavigateAsync(MenuType id)
+        {
+            menu.Selected = menu.MenuList.FirstOrDefault(c => c.MenuType == id);
+            return Task.CompletedTask;
+        }
+    }
+}
