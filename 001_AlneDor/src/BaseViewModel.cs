@@ -225,6 +225,7 @@ namespace AlneDor
                     length = p.length,
                     localPreview = p.LocalThumbnailPath,
                     fileRequiresLogin = p.fileRequiresLogin,
+                    type = p.Type,
                     publishedDate = new PublishedDate()
                     {
                         year = p.PublishedDateYear.GetValueOrDefault(),

@@ -244,7 +244,8 @@ namespace AlneDor.ViewModels
       // thread.
       Device.BeginInvokeOnMainThread(async () =>
       {
-        foreach (var item in await _announcementsRepository.GetDbAnnouncements())
+        // Deleted rows stay out, and so do rows a load that finished first has already listed.
+        foreach (var item in (await _announcementsRepository.GetDbAnnouncements()).Where(x => !x.Deleted && !AnnouncementsList.Any(c => c.MessageId == x.MessageId)))
         {
           AnnouncementsList.Add(item);
         }

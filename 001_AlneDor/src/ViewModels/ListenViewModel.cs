@@ -71,6 +71,7 @@ namespace AlneDor.ViewModels
                 {
                   await ExecuteLoadItemsCommand(false);
                 }
+                lo = false;
                 return;
               }
 
@@ -278,9 +279,9 @@ namespace AlneDor.ViewModels
                 // Start the update of the thumbnail images async
 
                 SetDocumentImage(Documents, true);
-                // Blocks on the transcript flags so they are set before the property change is
+                // Awaits the transcript flags so they are set before the property change is
                 // raised.
-                SetShowTranscript(Documents).Wait();
+                await SetShowTranscript(Documents);
 				OnPropertyChanged("Documents");
             }
 			catch (Exception ex)

@@ -71,7 +71,8 @@ namespace AlneDor.ViewModels
             }
             else
             {
-                var dbt = Database.GetItemAsync(tip.DataID).Result;
+                // The stored copy holds the saved state (and the featured flag) of the tip given.
+                CurrentTip = Database.GetItemAsync(tip.DataID).Result ?? tip;
             }
             
 

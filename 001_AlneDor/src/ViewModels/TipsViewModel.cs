@@ -157,7 +157,7 @@ namespace AlneDor.ViewModels
         }
 
         /// <summary>
-        /// Makes the list and the store match the API by DataID. For example, local {1,2} and API
+        /// Makes the list and the store match the API by DataID, the featured tip aside. For example, local {1,2} and API
         /// {2,3} end up as {2,3}: 1 is removed and deleted, and 3 is added and saved.
         /// </summary>
         async System.Threading.Tasks.Task MergeLocalWithApiTips(ObservableCollection<Tip> Api)
@@ -168,7 +168,7 @@ namespace AlneDor.ViewModels
             foreach (var tip in localTips)
             {
                 // A featured API entry does not keep a local tip. Local 5 with API 5 only as
-                // featured is deleted, then the featured 5 is added back by the second pass.
+                // featured is deleted.
                 if (!Api.Any(c => c.DataID == tip.DataID && !c.IsFeaturedTip))
                 {
                     Tips.Remove(tip);
@@ -176,11 +176,13 @@ namespace AlneDor.ViewModels
                 }
             }
 
+            // The featured tip stays apart: adding it here would replace its stored row as unfeatured.
+            var featuredId = (await TipsAPIService.Instance.GetFeaturedTip())?.DataID;
             foreach (var tip in Api)
             {
                 // Checks against Tips as it grows, so a DataID repeated in the API is added only
                 // once.
-                if (!Tips.Any(c => c.DataID == tip.DataID))
+                if (tip.DataID != featuredId && !Tips.Any(c => c.DataID == tip.DataID))
                 {
                     Tips.Add(tip);
                     await Database.SaveItemAsync(tip, nameof(MergeLocalWithApiTips));

@@ -122,9 +122,11 @@ namespace AlneDor.ViewModels
                     if (document.fileRequiresLogin && string.IsNullOrEmpty(Token))
                     {
                         isLogged = await AskForLogin(false);
-                        // Returning here leaves playing set until the page appears again.
                         if (!isLogged)
+                        {
+                            playing = false;
                             return;
+                        }
                     }
 
                     // Titles are cut to 125 characters for the analytics event; a null name is

@@ -98,6 +98,11 @@ namespace AlneDor.Model.DAO
                 await SaveItemAsync(item, "SetFeaturedTip");
             }
 
+            // The API's copy replaces the stored row, so it takes over the row's saved state.
+            var stored = await GetItemAsync(featuredTip.DataID);
+            featuredTip.Saved = stored?.Saved ?? featuredTip.Saved;
+            featuredTip.SavedDateTime = stored?.SavedDateTime ?? featuredTip.SavedDateTime;
+
             // The flag is set after the demotions, so once both steps finish the new tip is the
             // only flagged row.
             featuredTip.IsFeaturedTip = true;
