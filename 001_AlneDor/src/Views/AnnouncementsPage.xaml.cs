@@ -12,6 +12,12 @@ namespace AlneDor.Views
         {
             InitializeComponent();
             BindingContext = new AnnouncementsViewModel(this) { Navigation = Navigation };
+            // Once the list is loaded, an announcement that a push notification names opens.
+            ViewModel.PropertyChanged += async (sender, e) =>
+            {
+                if (e.PropertyName == nameof(AnnouncementsViewModel.ShowNoAnnouncementsMessage))
+                    await ViewModel.CheckForPushAsync();
+            };
         }
 
         /// <summary>

@@ -24,6 +24,11 @@ namespace AlneDor.Views
 
             // A push notification that launched the app opens its section.
             MessagingCenter.Subscribe<string>(this, "OpenTips", id => menu.SetMenuPage(typeof(TipsPage)));
+            MessagingCenter.Subscribe<string>(this, "OpenAnnouncements", async id =>
+            {
+                menu.SetMenuPage(typeof(AlneDorMainAndroidPage));
+                await Detail.Navigation.PushAsync(new AnnouncementsPage());
+            });
         }
 
         public Task NavigateAsync(MenuType id)
