@@ -1,3 +1,4 @@
+[assembly: Xamarin.Forms.Dependency(typeof(AlneDor.Droid.Services.ConnectivityService))]
 namespace AlneDor.Droid.Services
 {
     // Import namespaces
@@ -37,9 +38,9 @@ namespace AlneDor.Droid.Services
                     switch (Network.Type)
                     {
                         case ConnectivityType.Wifi:
-                            return Connection.Wifi;
+                            return Connection.WiFi;
                         case ConnectivityType.Mobile:
-                            return Connection.Cellular;
+                            return Connection.Mobile;
                     } 
                 }
 

@@ -1,3 +1,4 @@
+[assembly: Xamarin.Forms.Dependency(typeof(AlneDor.Droid.Services.NotificationsService))]
 namespace AlneDor.Droid.Services
 {
     using AlneDor.Services;

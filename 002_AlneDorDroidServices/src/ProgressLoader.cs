@@ -1,6 +1,5 @@
 using Android.App;
 using Android.Content;
-using Java.Util;
 using AlneDor.Droid.Services;
 using AlneDor.Services;
 using Xamarin.Forms;
