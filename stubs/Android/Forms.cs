@@ -340,7 +340,21 @@ namespace Xamarin.Forms.Platform.Android
             return response.IsSuccessStatusCode ? await response.Content.ReadAsStreamAsync() : null;
         }
 
-        public IIsolatedStorageFile GetUserStoreForApplication() => throw new NotSupportedException("The stand-in device has no isolated storage.");
+        public IIsolatedStorageFile GetUserStoreForApplication() => new AppStore();
+
+        /// <summary>The app's own storage (image cache and the like), a folder in its data folder.</summary>
+        class AppStore : IIsolatedStorageFile
+        {
+            static string At(string path) => Path.Combine(StandInDevice.DataFolder, "isolated", path);
+
+            public Task CreateDirectoryAsync(string path) => Task.FromResult(Directory.CreateDirectory(At(path)));
+            public Task<bool> GetDirectoryExistsAsync(string path) => Task.FromResult(Directory.Exists(At(path)));
+            public Task<bool> GetFileExistsAsync(string path) => Task.FromResult(File.Exists(At(path)));
+            public Task<DateTimeOffset> GetLastWriteTimeAsync(string path) => Task.FromResult(new DateTimeOffset(File.GetLastWriteTimeUtc(At(path))));
+            public Task<Stream> OpenFileAsync(string path, FileMode mode, FileAccess access) => OpenFileAsync(path, mode, access, FileShare.Read);
+            public Task<Stream> OpenFileAsync(string path, FileMode mode, FileAccess access, FileShare share) =>
+                Task.FromResult<Stream>(new FileStream(At(path), mode, access, share));
+        }
 
         public void OpenUriAction(Uri uri) =>
             context.StartActivity(new Intent(Intent.ActionView, global::Android.Net.Uri.Parse(uri.ToString())).SetFlags(ActivityFlags.NewTask));
