@@ -106,6 +106,13 @@ namespace Xamarin.Forms.Platform.Android
             application?.SendSleep();
         }
 
+        // A destroyed activity takes its pages off the screen.
+        protected override void OnDestroy()
+        {
+            Hide(root);
+            base.OnDestroy();
+        }
+
         static Page[] Visible(Page page) =>
             page is FlyoutPage flyout ? new[] { flyout.Flyout, flyout.Detail }.Where(p => p != null).ToArray()
             : page is IPageContainer<Page> container && container.CurrentPage != null ? new[] { container.CurrentPage }

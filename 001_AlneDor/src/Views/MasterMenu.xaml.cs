@@ -21,14 +21,27 @@ namespace AlneDor.Views
             InitializeComponent();
             Master.BindingContext = menu = new MenuListViewModel(this);
             menu.Selected = menu.MenuList.First();
+        }
 
-            // A push notification that launched the app opens its section.
+        /// <summary>
+        /// While the menu is on screen, a push notification that launched the app opens its section.
+        /// </summary>
+        protected override void OnAppearing()
+        {
+            base.OnAppearing();
             MessagingCenter.Subscribe<string>(this, "OpenTips", id => menu.SetMenuPage(typeof(TipsPage)));
             MessagingCenter.Subscribe<string>(this, "OpenAnnouncements", async id =>
             {
                 menu.SetMenuPage(typeof(AlneDorMainAndroidPage));
                 await Detail.Navigation.PushAsync(new AnnouncementsPage());
             });
+        }
+
+        protected override void OnDisappearing()
+        {
+            MessagingCenter.Unsubscribe<string>(this, "OpenTips");
+            MessagingCenter.Unsubscribe<string>(this, "OpenAnnouncements");
+            base.OnDisappearing();
         }
 
         public Task NavigateAsync(MenuType id)
