@@ -429,8 +429,9 @@ namespace AlneDor
             {
                 await DependencyService.Get<IAuthenticatorService>().AuthenticateAsync();
             }
+            var signedIn = IsLogin();
             OnPropertyChanged("ShowHeader");
-            return IsLogin();
+            return signedIn;
         }
 
         string GenerateName()

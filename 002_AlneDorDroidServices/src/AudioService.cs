@@ -12,8 +12,9 @@ using Xamarin.Forms;
 namespace AlneDor.Droid.Services
 {
     /// <summary>
-    /// Runs when playback reaches the end. It resets the saved position to zero so the next play
-    /// starts from the beginning, then broadcasts "Stop".
+    /// Runs when playback reaches the end. The player no longer counts as playing (so a later Pause
+    /// doesn't save the end as the position), the saved position goes back to zero so the next play
+    /// starts from the beginning, then "Stop" is broadcast.
     /// </summary>
     public class CompletionListener : Java.Lang.Object, MediaPlayer.IOnCompletionListener
     {
@@ -21,6 +22,7 @@ namespace AlneDor.Droid.Services
         private Audio currentItem;
         public void OnCompletion(MediaPlayer mp)
         {
+            _player.IsPlaying = false;
             // The position is only reset when a stored item existed when playback began. A track
             // with no saved entry gets no zero-position row added.
             if (currentItem != null)

@@ -134,6 +134,7 @@ namespace AlneDor.Tests
             var log = Path.Combine(app.DataFolder, "appcenter", "crashes.log");
             var before = File.Exists(log) ? File.ReadAllText(log) : "";
 
+            App.FeaturedResource = null;
             StandInHost.Launch(app.DataFolder, app.Server.BaseUrl);
             var sheet = AppFixture.Dialog("Send Crash Report?");
             Assert.Equal(new[] { "Send", "Always Send", "Don't Send", null }, sheet.Buttons.Append(null).Take(4));
@@ -142,7 +143,7 @@ namespace AlneDor.Tests
             AppFixture.WaitFor(() => File.Exists(log) && File.ReadAllText(log).Length > before.Length, "the report to be sent");
             Assert.Contains("crashed in an earlier run", File.ReadAllText(log));
             Assert.Empty(Directory.GetFiles(Path.Combine(app.DataFolder, "appcenter", "crashes")));
-            AppFixture.WaitFor(() => Application.Current.MainPage is MasterMenu, "the app on HOME");
+            AppFixture.WaitFor(() => App.FeaturedResource != null && AppFixture.CurrentPage is AlneDorMainAndroidPage, "the restarted app's sync, on HOME");
         }
 
         [Theory]

@@ -32,21 +32,6 @@ namespace AlneDor.ViewModels
           Icon = "TabResources";
           audioRepostory = audioRepostory ?? new AudioRepository(DependencyService.Get<IFileHelper>().GetLocalFilePath(DatabasePath));
 
-          // Runs off the UI thread so the constructor returns at once; stored episodes appear
-          // before the merge with cached server data, which passes false and so never calls the
-          // API.
-          Task.Run(async () =>
-          {
-            local = await GetDocumentsAsync("Podcast");
-            if (local.Any())
-            {
-              var temp = new CustomObservableCollection<Document>(local);
-              SetDocumentImage(temp, false);
-              Documents = temp;
-            }
-            await ExecuteLoadItemsCommand(false);
-          });
-
           OpenDocument = new Command(async args =>
           {
             // Guards against a second tap starting another open while one is in progress; the flag
@@ -226,6 +211,22 @@ namespace AlneDor.ViewModels
           LoginUser = new Command(async () =>
           {
             await AskForLogin(true);
+            await ExecuteLoadItemsCommand(false);
+          });
+
+          // Runs off the UI thread so the constructor returns at once; stored episodes appear
+          // before the merge with cached server data, which passes false and so never calls the
+          // API.
+          // It starts once the commands exist, since the loaded items are given them.
+          Task.Run(async () =>
+          {
+            local = await GetDocumentsAsync("Podcast");
+            if (local.Any())
+            {
+              var temp = new CustomObservableCollection<Document>(local);
+              SetDocumentImage(temp, false);
+              Documents = temp;
+            }
             await ExecuteLoadItemsCommand(false);
           });
 

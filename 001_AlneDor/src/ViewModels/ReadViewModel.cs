@@ -117,24 +117,6 @@ namespace AlneDor.ViewModels
             Title = "Read";
             Icon = "TabResources";
 
-            // Runs off the UI thread so the cached list appears before the network load; the final
-            // load passes false and so uses no network.
-            Task.Run(async () =>
-            {
-                local = await GetDocumentsAsync("Publication");
-
-                // An empty cache leaves Docs unset until the load below fills it.
-                if (local.Any())
-                {
-                    var b = new CustomObservableCollection<Document>(local);
-
-                    SetDocumentImage(b, false);
-                    Docs = b;
-                }
-
-                await ExecuteLoadItemsCommand(false);
-            });
-
 
 
             OpenDocument = new Command(async (arg) =>
@@ -194,6 +176,25 @@ namespace AlneDor.ViewModels
             {
                 await AskForLogin(true);
                 await ExecuteLoadItemsCommand();
+            });
+
+            // Runs off the UI thread so the cached list appears before the network load; the final
+            // load passes false and so uses no network.
+            // It starts once the commands exist, since the loaded items are given them.
+            Task.Run(async () =>
+            {
+                local = await GetDocumentsAsync("Publication");
+
+                // An empty cache leaves Docs unset until the load below fills it.
+                if (local.Any())
+                {
+                    var b = new CustomObservableCollection<Document>(local);
+
+                    SetDocumentImage(b, false);
+                    Docs = b;
+                }
+
+                await ExecuteLoadItemsCommand(false);
             });
         }
 

@@ -87,20 +87,6 @@ namespace AlneDor.ViewModels
             {
                 Title = "Watch";
                 Icon = "TabResources";
-                // Loading runs in the background so the constructor returns at once; saved videos
-                // are shown first, then the load replaces them.
-                _ = Task.Run(async () =>
-                    {
-                        local = await GetDocumentsAsync("Video");
-                        if (local.Any())
-                        {
-                            Videos = new CustomObservableCollection<Document>(local);
-                        }
-                        // This first load passes no pull, so it only merges with the cached server
-                        // list.
-                        await ExecuteLoadItemsCommand();
-                    });
-
                 OpenDocument = new Command(async (arg) =>
                 {
                     // The flag blocks double taps from opening the player twice; it is cleared
@@ -198,6 +184,21 @@ namespace AlneDor.ViewModels
                     await AskForLogin(true);
                     await ExecuteLoadItemsCommand();
                 });
+
+                // Loading runs in the background so the constructor returns at once; saved videos
+                // are shown first, then the load replaces them.
+                // It starts once the commands exist, since the loaded items are given them.
+                _ = Task.Run(async () =>
+                    {
+                        local = await GetDocumentsAsync("Video");
+                        if (local.Any())
+                        {
+                            Videos = new CustomObservableCollection<Document>(local);
+                        }
+                        // This first load passes no pull, so it only merges with the cached server
+                        // list.
+                        await ExecuteLoadItemsCommand();
+                    });
             }
             catch (Exception)
             {
