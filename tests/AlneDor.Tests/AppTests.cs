@@ -93,6 +93,17 @@ namespace AlneDor.Tests
             Assert.IsType<ResourcesPage>(AppFixture.CurrentPage);
             Assert.Equal("TabResourcesBlue", AppFixture.OnMain(() => menu.MenuList[1].Icon));
             Assert.Equal("TabEvents", AppFixture.OnMain(() => menu.MenuList[3].Icon));
+
+            // A row tapped again, once a tip is open on TIPS, shows TIPS again.
+            var rows = AppFixture.OnMain(() => AppFixture.Menu.FindByName<ListView>("ListViewMenu"));
+            void TapRow(int row) => AppFixture.OnMain(() => rows.NotifyRowTapped(row, rows.TemplatedItems[row]));
+            TapRow(2);
+            var tips = (TipsPage)AppFixture.CurrentPage;
+            AppFixture.WaitFor(() => ((TipsViewModel)tips.BindingContext).Tips.Count > 0, "the tips");
+            AppFixture.OnMain(() => tips.FindByName<ListView>("listTips").NotifyRowTapped(0, null));
+            AppFixture.WaitFor(() => AppFixture.CurrentPage is TipsDetailPage, "the tip");
+            TapRow(2);
+            Assert.IsType<TipsPage>(AppFixture.CurrentPage);
             AppFixture.Open("HOME");
         }
 

@@ -112,6 +112,15 @@ namespace AlneDor.Tests
             Dialog("Remove Download").Choose("OK");
             await Downloaded(101, false);
             Assert.All(Files(row), path => Assert.False(File.Exists(path), path));
+
+            // A login-only video, once signed in, starts with the bearer token.
+            StandInDevice.SignInUserName = "officer@alnedor.example";
+            StandInDevice.SignInPassword = "Valor2026!";
+            intents = StandInDevice.StartedIntents.Count;
+            TapRow(list, Items(list)[0], d => d.OpenDocument);
+            Dialog("You must be signed in").Choose("Sign In");
+            var headers = NextIntent(intents).Extras["headers"];
+            Assert.Equal(new[] { "Authorization", "Bearer " + OnMain(() => watch.Token) }, headers);
         }
 
         [Fact]

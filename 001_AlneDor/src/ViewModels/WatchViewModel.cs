@@ -140,7 +140,7 @@ namespace AlneDor.ViewModels
 
                     else
                         url = document?.file?.FirstOrDefault(x => x.locationTypeID == (int)DocumentTypeEnum.Stream)?.url;
-                    MessagingCenter.Send(new ShowVideoPlayerArguments(url, document.IsLocal, captionPath), "ShowVideoPlayer");
+                    MessagingCenter.Send(new ShowVideoPlayerArguments(url, document.IsLocal, captionPath, Token), "ShowVideoPlayer");
 
                     // After a fresh sign-in the list is reloaded so login-only items refresh.
                     if (isLogged)
