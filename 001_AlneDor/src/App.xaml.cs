@@ -149,8 +149,7 @@ namespace AlneDor
         {
             get
             {
-                GetToken();
-                return AppToken;
+                return GetToken().GetAwaiter().GetResult();
             }
         }
 

@@ -183,10 +183,10 @@ namespace AlneDor
         /// Only the presence of FirstTime matters, since it is only ever set to false. KeyValue is
         /// therefore true on every launch after the first.
         /// </summary>
-        protected bool IsLogin()
+        protected async Task<bool> IsLogin()
         {
             Constants.KeyValue = Preferences.ContainsKey("FirstTime");
-            DataMigrate();
+            await DataMigrate();
             if (!Constants.KeyValue)
             {
                 Preferences.Set("FirstTime", false);
@@ -429,7 +429,7 @@ namespace AlneDor
             {
                 await DependencyService.Get<IAuthenticatorService>().AuthenticateAsync();
             }
-            var signedIn = IsLogin();
+            var signedIn = await IsLogin();
             OnPropertyChanged("ShowHeader");
             return signedIn;
         }

@@ -35,7 +35,7 @@ namespace AlneDor.Droid.Services
 		{
 			act = (Activity)Forms.Context;
 			//clean up from previous runs
-			if (tcs != null) tcs.Task.Dispose();
+			if (tcs != null && tcs.Task.IsCompleted) tcs.Task.Dispose();
 			if (dlg != null) dlg = null;
 			//create new TaskCompletionSource of type string
 			tcs = new TaskCompletionSource<string>();

@@ -96,6 +96,9 @@ namespace AlneDor.Droid.Services
             // The bearer token goes on the media request headers so the server can authorise the
             // audio stream.
             headers.Add("Authorization", "Bearer " + token);
+            // A track still playing is stopped and released first, keeping its position.
+            if (IsPlaying)
+                Pause();
             _player = new MediaPlayer();
             await _player.SetDataSourceAsync(global::Xamarin.Forms.Forms.Context, uri, headers);
             _player.SetOnPreparedListener(new Onprepared(this, currentItem));

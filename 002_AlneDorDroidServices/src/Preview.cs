@@ -16,7 +16,7 @@ namespace AlneDor.Droid.Services
         public void OpenPDF(string filePath, string fileName)
         {
             var path = DependencyService.Get<IFileHelper>().GetLocalPathResource(filePath);
-            var uri = Android.Net.Uri.Parse("file:///" + filePath);
+            var uri = Android.Net.Uri.Parse("file:///" + path);
             Intent intent = new Intent(Intent.ActionView);
             intent.SetDataAndType(uri, "application/pdf");
             intent.SetFlags(ActivityFlags.NewTask | ActivityFlags.ClearWhenTaskReset);

@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using AlneDor.Droid;
+using AlneDor.Helpers;
 using AlneDor.Start;
 using AlneDor.StandInServer;
 using AlneDor.ViewModels;
@@ -59,6 +60,13 @@ namespace AlneDor.Tests
             ShownDialog found = null;
             WaitFor(() => (found = StandInDevice.OpenDialogs.LastOrDefault(d => (d.Title + " " + d.Message).Contains(text))) != null, "a dialog with \"" + text + "\"");
             return found;
+        }
+
+        /// <summary>Removes each stored account, as signing out removes the signed-in one.</summary>
+        public static async System.Threading.Tasks.Task ForgetAccounts()
+        {
+            foreach (var account in await SecureStorageAccountStore.FindAccountsForServiceAsync(App.AppName))
+                await SecureStorageAccountStore.DeleteAsync(account, App.AppName);
         }
 
         public void Dispose()

@@ -62,7 +62,7 @@ namespace AlneDor.Tests
             {
                 StandInDevice.SignInUserName = StandInDevice.SignInPassword = null;
                 await auth.Logout();
-                await SecureStorageAccountStore.DeleteAsync(null, App.AppName);
+                await AppFixture.ForgetAccounts();
                 await ((App)Application.Current).DownloadData();
             }
         }
@@ -148,6 +148,9 @@ namespace AlneDor.Tests
             App.FeaturedResource = null;
             StandInHost.Launch(app.DataFolder, app.Server.BaseUrl);
             var sheet = AppFixture.Dialog("Send Crash Report?");
+            // Started again before the person answers, the app asks again.
+            StandInHost.Launch(app.DataFolder, app.Server.BaseUrl);
+            sheet = AppFixture.Dialog("Send Crash Report?");
             Assert.Equal(new[] { "Send", "Always Send", "Don't Send", null }, sheet.Buttons.Append(null).Take(4));
             sheet.Choose("Send");
 

@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using AlneDor.Helpers;
@@ -59,7 +60,7 @@ namespace AlneDor.Tests
         }
 
         [Fact]
-        public void ParsingStopsAtAnEventWithNoCategoryAndKeepsTheOnesBefore()
+        public void AnEventWithNoCategoryIsLeftOutAndTheOthersKept()
         {
             // A copy of the server's data whose third event lacks its category ids.
             var source = Path.Combine(Path.GetDirectoryName(typeof(StandInServer.StandInServer).Assembly.Location), "data");
@@ -81,7 +82,7 @@ namespace AlneDor.Tests
                 {
                     Constants.publicAPI = server.BaseUrl + new System.Uri(publicApi).PathAndQuery;
                     var (_, vm) = OpenEvents();
-                    Assert.Equal(new[] { "1001", "1002" }, Ids(vm));
+                    Assert.Equal(new[] { "1001", "1002", "1004" }, Ids(vm));
                     Assert.Equal(2, AppFixture.OnMain(() => vm.Categories.Count));
                 }
                 finally
@@ -89,6 +90,22 @@ namespace AlneDor.Tests
                     Constants.publicAPI = publicApi;
                     Directory.Delete(folder, true);
                 }
+            }
+        }
+
+        [Fact]
+        public void EventMonthAndDayReadTheStartMonthFirstUnderADayFirstCulture()
+        {
+            var culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("en-GB");
+            try
+            {
+                var evt = new Event { StartDate = "01/28/2027 08:00:00" };
+                Assert.Equal(("January", "28"), (evt.Month, evt.Day));
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
             }
         }
 

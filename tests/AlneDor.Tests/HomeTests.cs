@@ -201,8 +201,11 @@ namespace AlneDor.Tests
             TapHeader(sections[1]);
             Assert.True(sections[1]._isExpanded);
             AppFixture.WaitFor(() => Shown(1002), "the expanded section to be saved");
+            // A row the template has made and not yet bound doesn't stop a tick.
+            var unbound = AppFixture.OnMain(() => new DataTemplate(typeof(DefaultTemplate)).CreateContent());
             Tap(Row(sections[1], 2));
             AppFixture.WaitFor(() => Checked(1203), "the tick to be saved");
+            System.GC.KeepAlive(unbound);
             Assert.Equal(Constants.checkedString, Icon(Row(sections[1], 2)));
 
             // Leaving and reopening shows what was saved.
@@ -294,6 +297,23 @@ namespace AlneDor.Tests
         }
 
         [Fact]
+        public void ABlogListThatCannotBeReadSaysSo()
+        {
+            var blogApi = Constants.GetBlogAPI;
+            Constants.GetBlogAPI = app.Server.BaseUrl + "/files/resilience-talk.txt";
+            try
+            {
+                OpenFromHome<BlogPage>("Blog");
+                AppFixture.Dialog("Error").Choose("OK");
+            }
+            finally
+            {
+                Constants.GetBlogAPI = blogApi;
+                AppFixture.Open("HOME");
+            }
+        }
+
+        [Fact]
         public async Task ALoginOnlyPostWhileSignedOutSignsInFirst()
         {
             var page = OpenFromHome<BlogPage>("Blog");
@@ -312,7 +332,7 @@ namespace AlneDor.Tests
             finally
             {
                 StandInDevice.SignInUserName = StandInDevice.SignInPassword = null;
-                await SecureStorageAccountStore.DeleteAsync(null, App.AppName);
+                await AppFixture.ForgetAccounts();
                 await vm.DataMigrate();
                 AppFixture.Open("HOME");
             }

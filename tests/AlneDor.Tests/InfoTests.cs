@@ -95,7 +95,7 @@ namespace AlneDor.Tests
         static void SignOut()
         {
             StandInDevice.SignInUserName = StandInDevice.SignInPassword = null;
-            SecureStorageAccountStore.DeleteAsync(null, App.AppName).Wait();
+            AppFixture.ForgetAccounts().Wait();
             AppFixture.OnMain(() => new BaseViewModel().DataMigrate());
         }
 
@@ -160,6 +160,8 @@ namespace AlneDor.Tests
                 AppFixture.Dialog(Constants.AskForLogout).Choose(Constants.OkText);
                 AppFixture.WaitFor(() => vm.LoginLogoutText == "Sign In", "the sign-out");
                 Assert.Empty(StoredAccounts());
+                // The rest of the secure storage stays.
+                Assert.Equal("1", Xamarin.Essentials.SecureStorage.GetAsync("XamarinAuthAccountStoreMigrated").Result);
 
                 Assert.True(FeaturedVideoLocked(out var resources));
                 AppFixture.OnMain(() => resources.OpenSecondVideo.Execute(null));

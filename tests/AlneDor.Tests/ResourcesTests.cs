@@ -131,6 +131,10 @@ namespace AlneDor.Tests
             Assert.Equal(new[] { false, true }, podcasts.Select(p => p.ShowPadLock));
             Assert.All(podcasts, p => Assert.True(p.ShowTranscriptButton));
 
+            // A login-only episode whose sign-in is cancelled leaves the list ready for the next tap.
+            TapRow(list, podcasts[1], d => d.OpenDocument);
+            Dialog("You must be signed in").Choose("Cancel");
+
             // Played, the podcast downloads with its thumbnail and transcript and plays from the file.
             TapRow(list, podcasts[0], d => d.OpenDocument);
             var row = await Downloaded(201);
@@ -181,6 +185,56 @@ namespace AlneDor.Tests
             TapRow(list, Items(list)[0], d => d.OpenDocument);
             WaitFor(() => CurrentPage is ResourcesReadDisplayPDF && CurrentPage != first, "the PDF page of the file");
             Assert.Equal(row.LocalPath, ViewerFile());
+        }
+
+        [Theory]
+        [InlineData("Watch", 101, 102)]
+        [InlineData("Listen", 201, 202)]
+        [InlineData("Read", 301, 302)]
+        public async Task AListOpenedBeforeTheCatalogueIsKnownSaysSoAndLoadsOnRefresh(string tile, int first, int second)
+        {
+            var resources = Featured();
+            var catalogue = App.FeaturedResource;
+            App.FeaturedResource = null;
+            try
+            {
+                Tap(CurrentPage, tile == "Watch" ? resources.Watch_Tapped : tile == "Listen" ? resources.Listen_Tapped : resources.Read_Tapped);
+                Dialog("Error").Choose("OK");
+            }
+            finally
+            {
+                App.FeaturedResource = catalogue;
+            }
+            var page = (ContentPage)CurrentPage;
+            var list = OnMain(() => ((Grid)page.Content).Children.OfType<ListView>().Single());
+            var vm = OnMain(() => (BaseViewModel)page.BindingContext);
+            WaitFor(() => !vm.IsBusy, "the failed load to end");
+            OnMain(() => list.BeginRefresh());
+            await WaitForList(vm, list, first, second);
+        }
+
+        [Fact]
+        public async Task APublicationListedWithoutItsFileOpensThePdfPageWithoutOne()
+        {
+            var vm = Featured();
+            var publication = OnMain(() => vm.PublicationFirst);
+            var files = publication.file;
+            publication.file = new List<Model.File>();
+            try
+            {
+                Tap(CurrentPage, vm.OpenFirstPublication);
+                WaitFor(() => CurrentPage is ResourcesReadDisplayPDF, "the PDF page");
+                Assert.Equal("", ViewerFile());
+
+                var (_, list) = await OpenList(r => r.Read_Tapped, 301, 302);
+                TapRow(list, Items(list)[0], d => d.OpenDocument);
+                WaitFor(() => CurrentPage is ResourcesReadDisplayPDF, "the PDF page from the list");
+                Assert.Equal("", ViewerFile());
+            }
+            finally
+            {
+                publication.file = files;
+            }
         }
 
         [Theory]
@@ -315,7 +369,7 @@ namespace AlneDor.Tests
             var audio = DependencyService.Get<IAudioService>();
             if (audio.IsPlaying)
                 OnMain(audio.Pause);
-            await SecureStorageAccountStore.DeleteAsync(null, App.AppName);
+            await ForgetAccounts();
             await new TranscriptViewModel("").DataMigrate();
             foreach (var row in (await downloads.GetItems()).Where(r => Ids.Contains(r.Id)))
             {

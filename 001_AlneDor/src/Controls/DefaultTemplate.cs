@@ -67,7 +67,7 @@ namespace AlneDor.Controls
             {
                 ChecklistItems me = (ChecklistItems)this.BindingContext;
 
-                if (args.Id == me.Id)
+                if (args.Id == me?.Id)
                 {
                     setImage(args);
                 }

@@ -65,7 +65,9 @@ namespace AlneDor.Helpers
 
         public static async Task DeleteAsync(Account account, string serviceId)
         {
-            SecureStorage.RemoveAll();
+            var accounts = await FindAccountsForServiceAsync(serviceId);
+            accounts.RemoveAll(a => a.Username == account?.Username);
+            await SecureStorage.SetAsync(serviceId, JsonConvert.SerializeObject(accounts));
         }
     }
 }

@@ -27,17 +27,17 @@ namespace AlneDor.Model
         public string Location => City + ", " + State;
 
        /// <summary>
-       /// Parses the first 10 characters using the current culture and throws when StartDate is
+       /// Parses the first 10 characters as MM/dd/yyyy, as Date does, and throws when StartDate is
        /// null or shorter than 10.
        /// </summary>
        public string Month
         {
-            get { return Convert.ToDateTime(StartDate.Substring(0,10)).ToString("MMMM"); }
+            get { return DateTime.ParseExact(StartDate.Substring(0,10), "MM/dd/yyyy", CultureInfo.InvariantCulture).ToString("MMMM"); }
         }
 
         public string Day
         {
-            get { return Convert.ToDateTime(StartDate.Substring(0,10)).ToString("dd"); }
+            get { return DateTime.ParseExact(StartDate.Substring(0,10), "MM/dd/yyyy", CultureInfo.InvariantCulture).ToString("dd"); }
         }
 
         /// <summary>

@@ -21,8 +21,7 @@ namespace AlneDor.Repositories
         }    
 
         /// <summary>
-        /// Failures are logged to App Center and swallowed, so the result is true even when nothing
-        /// was inserted.
+        /// Failures are logged to App Center and swallowed; the result is then false.
         /// </summary>
         public async Task<bool> Add(TModel entity)
         {
@@ -38,6 +37,7 @@ namespace AlneDor.Repositories
                     };
 
                 Crashes.TrackError(ex, metaData);
+                return false;
             }
             return true;
         }

@@ -45,18 +45,18 @@ namespace AlneDor.Services
             var items = new List<int>();
 
             // This parse is outside the try, so malformed JSON throws to the caller. A non-integer
-            // element only ends the loop, and the IDs read before it are kept.
+            // element is skipped, and the other IDs are kept.
             JArray token = JArray.Parse(content);
 
-            try
+            foreach (JToken secretToken in token)
             {
-                foreach (JToken secretToken in token)
+                try
                 {
                     items.Add(secretToken.ToObject<int>());
                 }
-            }
-            catch (Exception)
-            {
+                catch (Exception)
+                {
+                }
             }
 
             return items;
@@ -64,16 +64,16 @@ namespace AlneDor.Services
 
         protected ObservableCollection<Event> GetEventsList(string content)
         {
-            // This parse is outside the try, so malformed JSON throws. If any event fails inside
-            // the loop, the events read so far are returned and the rest are dropped. One such
-            // failure is a missing "eventCategoryIDs".
+            // This parse is outside the try, so malformed JSON throws. An event that fails inside
+            // the loop is left out and the others are kept. One such failure is a missing
+            // "eventCategoryIDs".
             JObject jContent = JObject.Parse(content);
             var eventCategories = jContent["events"];
             ObservableCollection<Event> items = new ObservableCollection<Event>();
 
-            try
+            foreach (var evt in jContent["events"]["event"])
             {
-                foreach (var evt in jContent["events"]["event"])
+                try
                 {
                     Event item = new Event();
                     item.Id = (string)evt["id"];
@@ -88,9 +88,9 @@ namespace AlneDor.Services
                     item.EventCategoryIds = evt["eventCategoryIDs"].ToObject<ObservableCollection<int>>();
                     items.Add(item);
                 }
-            }
-            catch (Exception)
-            {
+                catch (Exception)
+                {
+                }
             }
 
             return items;
@@ -99,22 +99,22 @@ namespace AlneDor.Services
         protected ObservableCollection<EventCategory> GetEventsCategoriesList(string content)
         {
             // Same parse-outside-try rule as the events list. A category whose "eventCategoryID"
-            // is absent or non-numeric ends the loop.
+            // is absent or non-numeric is left out.
             JObject jContent = JObject.Parse(content);
             var eventCategories = jContent["events"];
             ObservableCollection<EventCategory> items = new ObservableCollection<EventCategory>();
 
-            try {
-                foreach (var evt in jContent["events"]["eventCategories"])
-                {
+            foreach (var evt in jContent["events"]["eventCategories"])
+            {
+                try {
                     EventCategory element = new EventCategory();
                     element.EventCategoryId = (int)evt["eventCategoryID"];
                     element.DisplayName = (string)evt["displayName"];
                     items.Add(element);
                 }
-            }
-            catch (Exception)
-            {
+                catch (Exception)
+                {
+                }
             }
 
             return items;
@@ -129,18 +129,18 @@ namespace AlneDor.Services
             var eventCategories = jContent["events"];
             List<EventCategory> items = new List<EventCategory>();
 
-            try
+            foreach (var evt in jContent["events"]["eventCategories"])
             {
-                foreach (var evt in jContent["events"]["eventCategories"])
+                try
                 {
                     EventCategory element = new EventCategory();
                     element.EventCategoryId = (int)evt["eventCategoryID"];
                     element.DisplayName = (string)evt["displayName"];
                     items.Add(element);
                 }
-            }
-            catch (Exception)
-            {
+                catch (Exception)
+                {
+                }
             }
 
             return items;

@@ -57,20 +57,19 @@ namespace AlneDor.ViewModel
                         blogDetailModel = JsonConvert.DeserializeObject<BlogDetailModel>(content);         
 
                         // Read after deserialization; if the body is null JSON, blogDetailModel is
-                        // null, this throws, and the empty catch leaves the author unset.
+                        // null, this throws, and the catch shows the error with the author unset.
                         blogAuthorEntity = blogDetailModel.blogAuthorEntity;
 
                       
                     }
-                    catch (Exception)
+                    catch (Exception ex)
                     {
-                        
+                        await Application.Current.MainPage.DisplayAlert("Error", ex.Message, "OK");
                     }
                 }
                 else
                 {
-                    // Only non-success status codes alert the user; network and parse failures are
-                    // swallowed silently.
+                    // A non-success status alerts the user, as network and parse failures do.
                     await Application.Current.MainPage.DisplayAlert("Error", "something went wrong", "OK");
                 }
 
@@ -78,6 +77,7 @@ namespace AlneDor.ViewModel
             }
             catch (Exception ex)
             {
+                await Application.Current.MainPage.DisplayAlert("Error", ex.Message, "OK");
             }
         }
     }

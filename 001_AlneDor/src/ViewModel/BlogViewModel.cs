@@ -102,6 +102,7 @@ namespace AlneDor.ViewModel
             }
             catch (Exception ex)
             {
+                await Application.Current.MainPage.DisplayAlert("Error", ex.Message, "OK");
             }
         }
 

@@ -55,7 +55,8 @@ namespace AlneDor.ViewModels
             {
                 apiReturnValue = await GetAPIInfo(token, false, new Uri(Constants.secureAPI));
             }
-            apiReturnValue = await GetAPIInfo(token, true, new Uri(Constants.publicAPI));
+            else
+                apiReturnValue = await GetAPIInfo(token, true, new Uri(Constants.publicAPI));
             await GetPodCastsInfo();
             return null;
         }

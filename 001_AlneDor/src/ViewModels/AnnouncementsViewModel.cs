@@ -128,8 +128,8 @@ namespace AlneDor.ViewModels
             var itemSelected = (Announcements)item;
             try
             {
-              // A missing match leaves this null, and the empty catch below swallows the resulting
-              // exception, so nothing is deleted and no message is shown.
+              // A missing match leaves this null; the resulting exception is shown in the catch
+              // below, and nothing is deleted.
               var itemToBeDelted = AnnouncementsList.FirstOrDefault(c => c.MessageId == itemSelected.MessageId);
               itemToBeDelted.Deleted = true;
               await _announcementsRepository.Update(itemToBeDelted);
@@ -138,9 +138,9 @@ namespace AlneDor.ViewModels
               await Navigation.PopAsync();
               await ExecuteLoadItemsCommand();
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-
+              await Application.Current.MainPage.DisplayAlert("Error", ex.Message, "OK");
             }
           }
 
@@ -244,8 +244,10 @@ namespace AlneDor.ViewModels
       // thread.
       Device.BeginInvokeOnMainThread(async () =>
       {
-        // Deleted rows stay out, and so do rows a load that finished first has already listed.
-        foreach (var item in (await _announcementsRepository.GetDbAnnouncements()).Where(x => !x.Deleted && !AnnouncementsList.Any(c => c.MessageId == x.MessageId)))
+        // Deleted rows stay out, and so do rows a load that finished first has already listed; the
+        // rest come newest first, as the full load orders them.
+        foreach (var item in (await _announcementsRepository.GetDbAnnouncements()).Where(x => !x.Deleted && !AnnouncementsList.Any(c => c.MessageId == x.MessageId))
+          .OrderByDescending(x => x.SentDateUTC).ThenByDescending(x => x.MessageId))
         {
           AnnouncementsList.Add(item);
         }

@@ -83,15 +83,23 @@ namespace AlneDor.ViewModels
         await _ckeckListSectionsRepository.Update(args);
       });
       BuildList();
-      // Only the CheckItem subscription is removed when the page disappears. SaveSection stays
-      // subscribed.
+      // Only the CheckItem subscription is removed when the page disappears, and it is made again
+      // when the page appears. SaveSection stays subscribed.
       _current.Disappearing += _current_Disappearing;
+      _current.Appearing += _current_Appearing;
 
     }
 
     private void _current_Disappearing(object sender, EventArgs e)
     {
       MessagingCenter.Unsubscribe<object>(this, "CheckItem");
+    }
+
+    private void _current_Appearing(object sender, EventArgs e)
+    {
+      // The one made in the constructor is replaced, so a tick still toggles once.
+      MessagingCenter.Unsubscribe<object>(this, "CheckItem");
+      MessagingCenter.Subscribe<object>(this, "CheckItem", (args) => SelectedItem = (ChecklistItems)args);
     }
 
     private void BuildList()

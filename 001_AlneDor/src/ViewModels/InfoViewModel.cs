@@ -51,14 +51,14 @@ namespace AlneDor.ViewModels
             _current.Appearing += (sender, e) => SetLoginLogoutText();
         }
 
-        void SetLoginLogoutText()
+        async Task SetLoginLogoutText()
         {
-            LoginLogoutText = IsLogin() ? Constants.SignOut : "Sign In";
+            LoginLogoutText = await IsLogin() ? Constants.SignOut : "Sign In";
         }
 
         async Task LoginLogout()
         {
-            if (IsLogin())
+            if (await IsLogin())
             {
                 if (!await _current.DisplayAlert(Constants.SignOut, Constants.AskForLogout, Constants.OkText, Constants.CancelText))
                     return;
@@ -68,7 +68,7 @@ namespace AlneDor.ViewModels
             {
                 await AskForLogin(true);
             }
-            SetLoginLogoutText();
+            await SetLoginLogoutText();
         }
 
         async Task SignOut()
@@ -98,7 +98,7 @@ namespace AlneDor.ViewModels
                 }
                 await localResourcesRepository.Delete(item);
             }
-            SetLoginLogoutText();
+            await SetLoginLogoutText();
         }
     }
 }

@@ -47,14 +47,14 @@ namespace AlneDor.ViewModels
               bool check = false;
 
               // An episode that needs sign-in is never played without a token; after a successful
-              // sign-in the list is reloaded and the user must tap again.
+              // sign-in the list is reloaded from the server and the user must tap again.
               if (podcast.fileRequiresLogin && string.IsNullOrEmpty(Token)) 
               {
                 check = await AskForLogin();
                                 
                 if (check)
                 {
-                  await ExecuteLoadItemsCommand(false);
+                  await ExecuteLoadItemsCommand(true);
                 }
                 lo = false;
                 return;
@@ -118,9 +118,9 @@ namespace AlneDor.ViewModels
                 await ExecuteLoadItemsCommand(false);
               }
 
-              // Subscribes on every open with this same subscriber and message, each handler
-              // holding its own episode; the Stop handler resets the play icon and clears the
-              // current episode.
+              // The handler of the episode opened before is replaced by this one's; the Stop
+              // handler resets the play icon and clears the current episode.
+              MessagingCenter.Unsubscribe<string>(this, "Stop");
               MessagingCenter.Subscribe<string>(this, "Stop", arg =>
               {
                 podcast.PodcastPlay = "PodcastPlay";
@@ -146,7 +146,7 @@ namespace AlneDor.ViewModels
 
               if (check)
               {
-                await ExecuteLoadItemsCommand(false);
+                await ExecuteLoadItemsCommand(true);
                 return;
               }
             }
@@ -289,7 +289,7 @@ namespace AlneDor.ViewModels
 			{
 				// Any load failure shows its message in an alert; IsBusy is then cleared since it
 				// sits outside the catch.
-				await new ContentPage().DisplayAlert("Error", ex.Message, "OK");
+				await _current.DisplayAlert("Error", ex.Message, "OK");
             }
 			IsBusy = false;
 		}

@@ -103,8 +103,7 @@ namespace AlneDor.ViewModels
             }
             catch (Exception e)
             {
-                 // Shown on a fresh, unattached page rather than the current one.
-                 await new ContentPage().DisplayAlert("Error", e.Message, "OK");
+                 await _current.DisplayAlert("Error", e.Message, "OK");
             }
 
             // Reset outside the try so a failed load does not leave the view model busy for good.
@@ -127,14 +126,14 @@ namespace AlneDor.ViewModels
 
                 bool result = false;
                 // A restricted document without a token prompts sign-in instead of opening; after
-                // a successful sign-in the list is cleared and reloaded.
+                // a successful sign-in the list is cleared and reloaded from the server.
                 if (publication.fileRequiresLogin && string.IsNullOrEmpty(Token))
                 {
                     result = await AskForLogin();
                     if (result)
                     {
                         Docs.Clear();
-                        await ExecuteLoadItemsCommand();
+                        await ExecuteLoadItemsCommand(true);
                     }
                     return;
                 }
@@ -236,8 +235,8 @@ namespace AlneDor.ViewModels
                 var localItem = await localResourcesRepository.GetLocalResourceById(publication.id);
 
                 // Uses the local path when one exists, else the first remote file with location
-                // type 1; if there is none, FirstOrDefault returns null and .url throws.
-                await _current.Navigation.PushAsync(new Views.ResourcesReadDisplayPDF(publication, localItem?.LocalPath ?? publication.file.FirstOrDefault(x => x.locationTypeID == 1).url));
+                // type 1, or null when there is none.
+                await _current.Navigation.PushAsync(new Views.ResourcesReadDisplayPDF(publication, localItem?.LocalPath ?? publication.file.FirstOrDefault(x => x.locationTypeID == 1)?.url));
             }
         }
 
@@ -262,7 +261,7 @@ namespace AlneDor.ViewModels
                     try
                     {
                         // Flags are flipped and reported before and after the download so the row
-                        // shows progress; on failure they are not reset.
+                        // shows progress; on failure they are reset so the download can be tried again.
                         doc.DownLoading = true;
                         doc.ShowDowload = false;
                         Docs.ReportItemChange(doc);
@@ -285,6 +284,9 @@ namespace AlneDor.ViewModels
                         };
 
                         Crashes.TrackError(e, properties);
+                        doc.DownLoading = false;
+                        doc.ShowDowload = true;
+                        Docs.ReportItemChange(doc);
                     }
                 }
             }

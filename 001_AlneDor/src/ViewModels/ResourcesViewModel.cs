@@ -314,9 +314,9 @@ namespace AlneDor.ViewModels
                     await DowloadDocument(publication);
                 }
                 var file = await localResourcesRepository.GetLocalResourceById(publication.id);
-                // With no local path, this falls back to the url with locationTypeID 1. The
-                // document must have such a file here, since .url is read without a null check.
-                await _current.Navigation.PushAsync(new ResourcesReadDisplayPDF(publication, file?.LocalPath ?? publication.file.FirstOrDefault(x => x.locationTypeID == 1).url));
+                // With no local path, this falls back to the url with locationTypeID 1, or null
+                // when the document has no such file.
+                await _current.Navigation.PushAsync(new ResourcesReadDisplayPDF(publication, file?.LocalPath ?? publication.file.FirstOrDefault(x => x.locationTypeID == 1)?.url));
             }
         }
 

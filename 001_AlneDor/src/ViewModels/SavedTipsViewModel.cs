@@ -48,7 +48,7 @@ namespace AlneDor.ViewModels
             }
             catch (Exception ex)
             {
-                await new ContentPage().DisplayAlert("Error", ex.Message, "OK");
+                await Application.Current.MainPage.DisplayAlert("Error", ex.Message, "OK");
             }
             // Reached after the catch too, so a failed load still clears IsBusy.
             IsBusy = false;

@@ -100,7 +100,7 @@ namespace AlneDor.ViewModels
                     await Database.SaveItemAsync(CurrentTip, nameof(saveTipAsync));
                     ItemSaved();
                     // The service keeps its own featured tip object, so its flag is set here to
-                    // match. Otherwise the featured view would still show the tip as saved.
+                    // match, as it is on saving. Otherwise the featured view would show the old state.
                     if (CurrentTip.IsFeaturedTip)
                     {
                         TipsAPIService.Instance.FeaturedTip.Saved = CurrentTip.Saved;
@@ -114,6 +114,10 @@ namespace AlneDor.ViewModels
                 CurrentTip.SavedDateTime = DateTime.UtcNow;
                 await Database.SaveItemAsync(CurrentTip, nameof(saveTipAsync));
                 ItemSaved();
+                if (CurrentTip.IsFeaturedTip)
+                {
+                    TipsAPIService.Instance.FeaturedTip.Saved = CurrentTip.Saved;
+                }
             }
         }
 

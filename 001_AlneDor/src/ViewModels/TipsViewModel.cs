@@ -94,7 +94,7 @@ namespace AlneDor.ViewModels
             }
             catch (Exception ex)
             {
-                await new ContentPage().DisplayAlert("Error", ex.Message, "OK");
+                await _current.DisplayAlert("Error", ex.Message, "OK");
             }
 
             IsBusy = false;
@@ -151,7 +151,7 @@ namespace AlneDor.ViewModels
             }
 
             if (errors)
-                await new ContentPage().DisplayAlert("Error", $"Unable to load Tips.", "OK");
+                await _current.DisplayAlert("Error", $"Unable to load Tips.", "OK");
 
             IsBusy = false;
         }

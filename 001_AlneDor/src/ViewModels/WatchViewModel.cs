@@ -71,7 +71,7 @@ namespace AlneDor.ViewModels
             }
             catch (Exception ex)
             {
-                await new ContentPage().DisplayAlert("Error", ex.Message, "OK");
+                await _current.DisplayAlert("Error", ex.Message, "OK");
 
             }
             finally

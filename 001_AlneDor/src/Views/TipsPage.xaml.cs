@@ -16,7 +16,7 @@ namespace AlneDor.Views
         private async void PageAppearing(object sender, EventArgs e)
         {
             //this re-load from the local db everytime you goes in page for a visible effect
-            Task.Run(async () => { await ViewModel.LoadLocaltips(); }).Wait();
+            await ViewModel.LoadLocaltips();
             ViewModel.LoadSavedItemsCommand.Execute(null);
 
             var tip = await ViewModel.CheckForPushAsync();

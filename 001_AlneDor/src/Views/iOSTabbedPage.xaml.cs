@@ -41,7 +41,7 @@ namespace AlneDor.Views
         {
             if(CurrentPage != null)
             {
-                if (CurrentPage is EventsPage)
+                if ((CurrentPage as NavigationPage)?.RootPage is EventsPage)
                 {
                     Title = Constants.EventsTitle;
                 }
