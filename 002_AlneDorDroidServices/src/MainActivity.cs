@@ -37,10 +37,7 @@ namespace AlneDor.Droid
         {
             if (media.Type == Constants.Podcast)
             {
-                var audio = DependencyService.Get<IAudioService>();
-                if (audio.IsPlaying)
-                    audio.Pause();
-                audio.Play(media.Url, media.Token);
+                DependencyService.Get<IAudioService>().Play(media.Url, media.Token);
                 return;
             }
             var intent = new Intent(Intent.ActionView);
