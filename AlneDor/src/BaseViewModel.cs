@@ -285,7 +285,7 @@ namespace AlneDor
             var extExt = doc.type == "Video" ? "mp4" : doc.type == "Podcast" ? "mp3" : "pdf";
             // The entry with locationTypeID 1 is the main file. The same entry is stored as
             // ServerPath below.
-            var podcast = doc?.file?.FirstOrDefault(c => c.locationTypeID == 1);
+            var podcast = doc?.file?.FirstOrDefault(c => c.locationTypeID == (int)DocumentTypeEnum.On_Demand);
             var url = podcast?.url;
             var name = podcast?.fileName;
             if (localDbEntry == null)
@@ -306,7 +306,7 @@ namespace AlneDor
             localDbEntry.length = doc.length;
             localDbEntry.Filename = name;
             localDbEntry.LocalPath = podcastPath;
-            localDbEntry.ServerPath = doc.file?.FirstOrDefault(x => x.locationTypeID == 1)?.url;
+            localDbEntry.ServerPath = doc.file?.FirstOrDefault(x => x.locationTypeID == (int)DocumentTypeEnum.On_Demand)?.url;
             localDbEntry.Type = doc.type;
             localDbEntry.fileRequiresLogin = doc.fileRequiresLogin;
             localDbEntry.PublishedDateYear = doc.publishedDate?.year;

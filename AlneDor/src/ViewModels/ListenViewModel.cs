@@ -94,7 +94,7 @@ namespace AlneDor.ViewModels
                 }
                 else 
                 {
-                  url = podcast?.file?.FirstOrDefault(x => x.locationTypeID == 1)?.url;
+                  url = podcast?.file?.FirstOrDefault(x => x.locationTypeID == (int)DocumentTypeEnum.On_Demand)?.url;
                 }
                 podcast.DownLoading = false;
                 podcast.ShowDowload = true;
@@ -345,7 +345,7 @@ namespace AlneDor.ViewModels
             }
 
             // Nothing happens when there is no type 1 url to fetch.
-            if (doc?.file?.FirstOrDefault(x => x.locationTypeID == 1)?.url != null)
+            if (doc?.file?.FirstOrDefault(x => x.locationTypeID == (int)DocumentTypeEnum.On_Demand)?.url != null)
             { 
                 doc.DownLoading = true;
                 doc.ShowDowload = false;

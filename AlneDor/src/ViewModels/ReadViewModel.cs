@@ -236,7 +236,7 @@ namespace AlneDor.ViewModels
 
                 // Uses the local path when one exists, else the first remote file with location
                 // type 1, or null when there is none.
-                await _current.Navigation.PushAsync(new Views.ResourcesReadDisplayPDF(publication, localItem?.LocalPath ?? publication.file.FirstOrDefault(x => x.locationTypeID == 1)?.url));
+                await _current.Navigation.PushAsync(new Views.ResourcesReadDisplayPDF(publication, localItem?.LocalPath ?? publication.file.FirstOrDefault(x => x.locationTypeID == (int)DocumentTypeEnum.On_Demand)?.url));
             }
         }
 
@@ -256,7 +256,7 @@ namespace AlneDor.ViewModels
 
                 // Only documents with a remote file of location type 1 can be downloaded; others
                 // are silently skipped.
-                if (doc?.file?.FirstOrDefault(x => x.locationTypeID == 1)?.url is string url)
+                if (doc?.file?.FirstOrDefault(x => x.locationTypeID == (int)DocumentTypeEnum.On_Demand)?.url is string url)
                 {
                     try
                     {

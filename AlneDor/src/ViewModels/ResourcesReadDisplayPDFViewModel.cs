@@ -28,7 +28,7 @@ namespace AlneDor.ViewModels
             Login = doc.fileRequiresLogin;
             // A local document uses the path passed in; otherwise the first remote file with
             // location type 1, or null when there is none.
-            Url = Local? url: doc?.file?.FirstOrDefault(x => x.locationTypeID == 1)?.url;
+            Url = Local? url: doc?.file?.FirstOrDefault(x => x.locationTypeID == (int)DocumentTypeEnum.On_Demand)?.url;
         }
     }
 }

@@ -89,7 +89,7 @@ namespace AlneDor.ViewModels
                 {
                     // Videos play from the file with locationTypeID 2. A missing file or an empty
                     // url makes the tap do nothing.
-                    var url = FeaturedFirst?.file?.FirstOrDefault(x => x.locationTypeID == 2)?.url;
+                    var url = FeaturedFirst?.file?.FirstOrDefault(x => x.locationTypeID == (int)DocumentTypeEnum.Stream)?.url;
                     if (string.IsNullOrEmpty(url) == false)
                     {
                         if (playing == false)
@@ -102,7 +102,7 @@ namespace AlneDor.ViewModels
                                 { "Title" ,FeaturedFirst?.name?.Substring(0, Math.Min(FeaturedFirst.name.Length, 125)) },
                                 { "Signed In", string.IsNullOrEmpty(Token) ? "No" : "Yes" }
                             });
-                            MessagingCenter.Send(new ShowVideoPlayerArguments(FeaturedFirst.file.FirstOrDefault(x => x.locationTypeID == 2)?.url,
+                            MessagingCenter.Send(new ShowVideoPlayerArguments(FeaturedFirst.file.FirstOrDefault(x => x.locationTypeID == (int)DocumentTypeEnum.Stream)?.url,
                                                                               false,
                                                                               token: Token), "ShowVideoPlayer");
 
@@ -123,7 +123,7 @@ namespace AlneDor.ViewModels
                 }
                 else
                 {
-                    var url = FeaturedSecond?.file?.FirstOrDefault(x => x.locationTypeID == 2)?.url;
+                    var url = FeaturedSecond?.file?.FirstOrDefault(x => x.locationTypeID == (int)DocumentTypeEnum.Stream)?.url;
                     if (string.IsNullOrEmpty(url) == false)
                     {
                         if (playing == false)
@@ -133,7 +133,7 @@ namespace AlneDor.ViewModels
                                 { "Title" ,FeaturedSecond?.name?.Substring(0, Math.Min(FeaturedSecond.name.Length, 125)) },
                                 { "Signed In", string.IsNullOrEmpty(Token) ? "No" : "Yes" }
                             });
-                            MessagingCenter.Send(new ShowVideoPlayerArguments(FeaturedSecond.file.FirstOrDefault(x => x.locationTypeID == 2)?.url,
+                            MessagingCenter.Send(new ShowVideoPlayerArguments(FeaturedSecond.file.FirstOrDefault(x => x.locationTypeID == (int)DocumentTypeEnum.Stream)?.url,
                                                                               false,
                                                                               token: Token), "ShowVideoPlayer");
 
@@ -192,7 +192,7 @@ namespace AlneDor.ViewModels
                 {
                     // Podcasts use locationTypeID 1, unlike videos, and also pass their type to
                     // the player.
-                    var url = PodCastFirst?.file?.FirstOrDefault(x => x.locationTypeID == 1)?.url;
+                    var url = PodCastFirst?.file?.FirstOrDefault(x => x.locationTypeID == (int)DocumentTypeEnum.On_Demand)?.url;
 
                     if (string.IsNullOrEmpty(url) == false)
                     {
@@ -204,7 +204,7 @@ namespace AlneDor.ViewModels
                                 { "Signed In", string.IsNullOrEmpty(Token) ? "No" : "Yes" }
                             });
 
-                            MessagingCenter.Send(new ShowVideoPlayerArguments(PodCastFirst.file.FirstOrDefault(x => x.locationTypeID == 1)?.url,
+                            MessagingCenter.Send(new ShowVideoPlayerArguments(PodCastFirst.file.FirstOrDefault(x => x.locationTypeID == (int)DocumentTypeEnum.On_Demand)?.url,
                                                                               false,
                                                                               token: Token,
                                                                               type: PodCastFirst.type), "ShowVideoPlayer");
@@ -224,7 +224,7 @@ namespace AlneDor.ViewModels
                 }
                 else
                 {
-                    var url = PodCastSecond?.file?.FirstOrDefault(x => x.locationTypeID == 1)?.url;
+                    var url = PodCastSecond?.file?.FirstOrDefault(x => x.locationTypeID == (int)DocumentTypeEnum.On_Demand)?.url;
 
                     if (string.IsNullOrEmpty(url) == false)
                     {
@@ -236,7 +236,7 @@ namespace AlneDor.ViewModels
                                 { "Signed In", string.IsNullOrEmpty(Token) ? "No" : "Yes" }
                             });
 
-                            MessagingCenter.Send(new ShowVideoPlayerArguments(PodCastSecond.file.FirstOrDefault(x => x.locationTypeID == 1)?.url,
+                            MessagingCenter.Send(new ShowVideoPlayerArguments(PodCastSecond.file.FirstOrDefault(x => x.locationTypeID == (int)DocumentTypeEnum.On_Demand)?.url,
                                                                               false,
                                                                               token: Token,
                                                                               type: PodCastSecond.type), "ShowVideoPlayer");
@@ -316,7 +316,7 @@ namespace AlneDor.ViewModels
                 var file = await localResourcesRepository.GetLocalResourceById(publication.id);
                 // With no local path, this falls back to the url with locationTypeID 1, or null
                 // when the document has no such file.
-                await _current.Navigation.PushAsync(new ResourcesReadDisplayPDF(publication, file?.LocalPath ?? publication.file.FirstOrDefault(x => x.locationTypeID == 1)?.url));
+                await _current.Navigation.PushAsync(new ResourcesReadDisplayPDF(publication, file?.LocalPath ?? publication.file.FirstOrDefault(x => x.locationTypeID == (int)DocumentTypeEnum.On_Demand)?.url));
             }
         }
 
@@ -431,7 +431,7 @@ namespace AlneDor.ViewModels
         protected override async Task DowloadDocument(Document doc)
         {
             // Nothing to download without an internal url
-            var outUrl = doc?.file?.FirstOrDefault(x => x.locationTypeID == 1)?.url;
+            var outUrl = doc?.file?.FirstOrDefault(x => x.locationTypeID == (int)DocumentTypeEnum.On_Demand)?.url;
             if (outUrl == null)
             {
                 Dictionary<string, string> properties1 = new Dictionary<string, string>{

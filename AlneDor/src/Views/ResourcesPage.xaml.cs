@@ -1,6 +1,7 @@
 using System;
 using Xamarin.Forms;
 using FFImageLoading.Forms;
+using AlneDor.Helpers;
 using AlneDor.ViewModels;
 using Xamarin.Forms.Xaml;
 
@@ -66,7 +67,7 @@ namespace AlneDor.Views
             // Thumbnail height is derived from the container's current width: a 158-wide container
             // gives 158 × 0.746835443037975 = 118, the size of the lock overlay BoxView. Both
             // thumbnails take the first container's width since the two columns are equal stars.
-            FirstVideoThumbnail.HeightRequest = SecondVideoThumbnail.HeightRequest = FirstVideoThumbnailContainer.Width * 0.746835443037975;
+            FirstVideoThumbnail.HeightRequest = SecondVideoThumbnail.HeightRequest = FirstVideoThumbnailContainer.Width * Constants.VideoThumbnailHeightToWidthRatio;
         }
         /// <summary>
         /// Returning true consumes the hardware back press, so this page is never popped by it.
