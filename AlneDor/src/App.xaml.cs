@@ -63,7 +63,7 @@ namespace AlneDor
         {
             InitializeComponent();
 
-            density = DependencyService.Get<IDeviceService>().GetDpi();
+            density = DependencyService.Get<IDeviceService>().GetDensity();
 
             ApiServices = new APIService();
 
@@ -74,14 +74,12 @@ namespace AlneDor
 
             if(Device.RuntimePlatform == "iOS")
             {
-                var iOSTabbed = new iOSTabbedPage();
-                MainPage = iOSTabbed;
+                MainPage = new iOSTabbedPage();
 
             }
             else
             {
-                var MasterMenu = new MasterMenu();
-                MainPage = MasterMenu;
+                MainPage = new MasterMenu();
             }
         }
 
@@ -93,11 +91,11 @@ namespace AlneDor
             //Download Tips and add to database
             var tipsList = await TipsAPIService.Instance.GetTipItems();
 
-            foreach (Tip tips in tipsList)
+            foreach (Tip tip in tipsList)
             {
-                if (!(await Database.Any(tips.DataID)))
+                if (!(await Database.Any(tip.DataID)))
                 {
-                    await Database.SaveItemAsync(tips);
+                    await Database.SaveItemAsync(tip);
                 }
             }
 
@@ -240,7 +238,7 @@ namespace AlneDor
             {
                 AppCenter.Start(appSecret, typeof(Analytics), typeof(Crashes), typeof(Push));
 
-                AppCenterInstallId = (await AppCenter.GetInstallIdAsync())?.ToString() ?? null;
+                AppCenterInstallId = (await AppCenter.GetInstallIdAsync())?.ToString();
 
                 Console.WriteLine("AID: " + AppCenterInstallId);
             }
@@ -269,7 +267,7 @@ namespace AlneDor
                     }
 
                     notificationPush = (from c in e.CustomData
-                                         where c.Key.Equals(("m"))
+                                         where c.Key.Equals("m")
                                          select c).FirstOrDefault();
 
                     //Opening Announcements
@@ -280,14 +278,14 @@ namespace AlneDor
 
                     //Opening Tips
                     if ((from c in e.CustomData
-                         where c.Key.Equals(("t"))
+                         where c.Key.Equals("t")
                          select c).Any())
                     {
                         openPush = 2;
                     }
 
                     notificationPush = (notificationPush.Key != null) ? notificationPush : (from c in e.CustomData
-                         where c.Key.Equals(("t"))
+                         where c.Key.Equals("t")
                          select c).FirstOrDefault();
 
                 }

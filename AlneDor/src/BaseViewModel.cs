@@ -33,7 +33,7 @@ namespace AlneDor
         protected static Account token;
         protected bool HasExpiredToken;
         private bool _showHeader;
-        protected bool lo;
+        protected bool isOpening;
         protected AlneDor.ViewModels.APIService ApiService;
         private bool _isRefreshing;
 
@@ -180,14 +180,14 @@ namespace AlneDor
             return dateExpiration.Date >= DateTime.Now.Date;
         }
         /// <summary>
-        /// Only the presence of FirstTime matters, since it is only ever set to false. KeyValue is
+        /// Only the presence of FirstTime matters, since it is only ever set to false. HasLaunchedBefore is
         /// therefore true on every launch after the first.
         /// </summary>
         protected async Task<bool> IsLogin()
         {
-            Constants.KeyValue = Preferences.ContainsKey("FirstTime");
+            Constants.HasLaunchedBefore = Preferences.ContainsKey("FirstTime");
             await DataMigrate();
-            if (!Constants.KeyValue)
+            if (!Constants.HasLaunchedBefore)
             {
                 Preferences.Set("FirstTime", false);
 
@@ -202,13 +202,13 @@ namespace AlneDor
         /// </summary>
         public async Task DataMigrate()
         {
-            if (!Constants.KeyValue)
+            if (!Constants.HasLaunchedBefore)
             {
                 var accounts = AccountStore.Create().FindAccountsForService(App.AppName);
                 await SecureStorageAccountStore.MigrateAllAccountsAsync(App.AppName, accounts);
             }
-            var accounts2 = await SecureStorageAccountStore.FindAccountsForServiceAsync(App.AppName);
-            token = accounts2.FirstOrDefault();
+            var storedAccounts = await SecureStorageAccountStore.FindAccountsForServiceAsync(App.AppName);
+            token = storedAccounts.FirstOrDefault();
         }
 
         public async Task<List<AlneDor.Model.Document>> GetDocumentsAsync(string type)
@@ -282,12 +282,12 @@ namespace AlneDor
         {
             var localDbEntry = await localResourcesRepository.GetLocalResourceById(doc.id);
             // Any type other than Video or Podcast is saved with a pdf extension.
-            var extExt = doc.type == "Video" ? "mp4" : doc.type == "Podcast" ? "mp3" : "pdf";
+            var extension = doc.type == "Video" ? "mp4" : doc.type == "Podcast" ? "mp3" : "pdf";
             // The entry with locationTypeID 1 is the main file. The same entry is stored as
             // ServerPath below.
-            var podcast = doc?.file?.FirstOrDefault(c => c.locationTypeID == (int)DocumentTypeEnum.On_Demand);
-            var url = podcast?.url;
-            var name = podcast?.fileName;
+            var mainFile = doc?.file?.FirstOrDefault(c => c.locationTypeID == (int)DocumentTypeEnum.On_Demand);
+            var url = mainFile?.url;
+            var fileName = mainFile?.fileName;
             if (localDbEntry == null)
                 localDbEntry = new LocalResources();
             // An existing base name is kept, so a re-download reuses it. The main file, thumbnail,
@@ -297,15 +297,15 @@ namespace AlneDor
 
             // The main file downloads before any field is filled. If it throws, nothing is saved
             // for this document.
-            var podcastPath = await DependencyService.Get<IFileHelper>().DonwloadFile(url, localDbEntry.LocalPathBaseName, extExt, Token, doc.fileRequiresLogin);
+            var mainFilePath = await DependencyService.Get<IFileHelper>().DonwloadFile(url, localDbEntry.LocalPathBaseName, extension, Token, doc.fileRequiresLogin);
 
             localDbEntry.Id = doc.id;
             localDbEntry.Title = doc.name;
             localDbEntry.Details = doc.description;
             localDbEntry.name = doc.name;
             localDbEntry.length = doc.length;
-            localDbEntry.Filename = name;
-            localDbEntry.LocalPath = podcastPath;
+            localDbEntry.Filename = fileName;
+            localDbEntry.LocalPath = mainFilePath;
             localDbEntry.ServerPath = doc.file?.FirstOrDefault(x => x.locationTypeID == (int)DocumentTypeEnum.On_Demand)?.url;
             localDbEntry.Type = doc.type;
             localDbEntry.fileRequiresLogin = doc.fileRequiresLogin;
@@ -420,10 +420,9 @@ namespace AlneDor
 
             if (!withoutAsk)
             {
-                var answer = await _current.DisplayAlert("",
+                response = await _current.DisplayAlert("",
                                   "You must be signed in using your VALOR account to view this resource.",
                                  "Sign In", "Cancel");
-                response = answer;
             }
             if (response || withoutAsk)
             {
@@ -533,14 +532,14 @@ namespace AlneDor
 
         protected async Task UpdateImage(AlneDor.Model.Document doc)
         {
-            var local = await localResourcesRepository.GetLocalResourceById(doc.id);
-            if (local == null)
+            var localDbEntry = await localResourcesRepository.GetLocalResourceById(doc.id);
+            if (localDbEntry == null)
             {
                 doc.IsLocal = false;
             }
             else
             {
-                doc.IsLocal = !string.IsNullOrEmpty(local.LocalPath);
+                doc.IsLocal = !string.IsNullOrEmpty(localDbEntry.LocalPath);
             }
             doc.ImageDownload = Token == null && doc.fileRequiresLogin ?  "PodcastDownloaded" : doc.IsLocal ? "PodcastDownloaded" : "PodcastDownload";
         }
@@ -552,14 +551,14 @@ namespace AlneDor
             // selected. The cast assumes every tab is a AlneDorNavigationPage.
             if (currentPage is iOSTabbedPage)
             {
-                var parent = (MultiPage<Page>)currentPage;
-                var children = parent.Children.FirstOrDefault(c => ((AlneDorNavigationPage)c).RootPage.GetType() == type);
-                parent.CurrentPage = children;
+                var tabbedPage = (MultiPage<Page>)currentPage;
+                var tab = tabbedPage.Children.FirstOrDefault(c => ((AlneDorNavigationPage)c).RootPage.GetType() == type);
+                tabbedPage.CurrentPage = tab;
                 return;
             }
             // Otherwise selection goes through the menu view model bound to the master page.
-            var menuPage = (AlneDor.ViewModels.MenuListViewModel)((MasterDetailPage)currentPage).Master.BindingContext;
-            menuPage.Selected = menuPage.MenuList.FirstOrDefault(c => c.Type == type);
+            var menuViewModel = (AlneDor.ViewModels.MenuListViewModel)((MasterDetailPage)currentPage).Master.BindingContext;
+            menuViewModel.Selected = menuViewModel.MenuList.FirstOrDefault(c => c.Type == type);
         }
         protected async Task AskForDeleteLocalFile(AlneDor.Model.Document doc)
         {

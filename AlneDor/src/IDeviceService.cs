@@ -22,7 +22,7 @@ namespace AlneDor
 
         DeviceOrientations GetOrientation();
 
-        int GetDpi();
+        int GetDensity();
     }
 
     /// <summary>

@@ -79,10 +79,10 @@ namespace AlneDor.Droid.Services
             return DeviceOrientations.Landscape;
         }
         public IPlatformParameters GetPlatformParameters() {
-            return new PlatformParameters((Android.App.Activity)Forms.Context); ;
+            return new PlatformParameters((Android.App.Activity)Forms.Context);
         }
 
-        public int GetDpi()
+        public int GetDensity()
         {
             Android.Util.DisplayMetrics displayMetrics = Forms.Context.Resources.DisplayMetrics;
             // Density is a scale factor, and casting to int truncates it. For example, 1.5 becomes

@@ -74,7 +74,7 @@ namespace AlneDor.Helpers
         /// </summary>
         public const double VideoThumbnailHeightToWidthRatio = 0.746835443037975;
 
-        public static bool KeyValue = false;
+        public static bool HasLaunchedBefore = false;
 
         public static string AnnouncementsIdAPI = "https://appservices.training.example/Conference/GetMessagePullList/?conferenceID=13";
 

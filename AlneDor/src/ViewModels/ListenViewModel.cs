@@ -36,11 +36,11 @@ namespace AlneDor.ViewModels
           {
             // Guards against a second tap starting another open while one is in progress; the flag
             // is cleared at the end and again when the page reappears.
-            if (lo)
+            if (isOpening)
             {
               return;
             }
-            lo = true;
+            isOpening = true;
             if (args is Document podcast)
             {
               _ = DependencyService.Get<IAudioService>();
@@ -56,7 +56,7 @@ namespace AlneDor.ViewModels
                 {
                   await ExecuteLoadItemsCommand(true);
                 }
-                lo = false;
+                isOpening = false;
                 return;
               }
 
@@ -131,7 +131,7 @@ namespace AlneDor.ViewModels
               Documents.ReportItemChange(podcast);
             }
 
-            lo = false;
+            isOpening = false;
           });
 
           ShowTranscript = new Command(async arg =>
@@ -246,7 +246,7 @@ namespace AlneDor.ViewModels
                 Documents.ReportItemChange(podcast);
                 _currentdocument = null;
             }
-            lo = false;
+            isOpening = false;
         }
 
         Command loadItemsCommand;
