@@ -30,25 +30,23 @@ namespace AlneDor.Helpers
 
             try
             {
-                string base64Image = value?.ToString();
-
                 if (isPrivate)
                 {
-                    BaseViewModel baseModel;
+                    BaseViewModel viewModel;
                     // The token comes from the view model of the visible page. The page tree
                     // differs: a MasterDetailPage on Android, a TabbedPage elsewhere.
                     if (Device.RuntimePlatform == "Android")
                     {
-                        baseModel = (BaseViewModel)((NavigationPage)((MasterDetailPage)Application.Current.MainPage).Detail).CurrentPage.BindingContext;
+                        viewModel = (BaseViewModel)((NavigationPage)((MasterDetailPage)Application.Current.MainPage).Detail).CurrentPage.BindingContext;
                     }
                     else
                     {
-                        baseModel = (BaseViewModel)((NavigationPage)((TabbedPage)Application.Current.MainPage).CurrentPage).CurrentPage.BindingContext;
+                        viewModel = (BaseViewModel)((NavigationPage)((TabbedPage)Application.Current.MainPage).CurrentPage).CurrentPage.BindingContext;
                     }
 
                     var httpClient = new HttpClient();
-                    httpClient.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", baseModel.Token);
-                    var contents = httpClient.GetByteArrayAsync(base64Image).Result;
+                    httpClient.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", viewModel.Token);
+                    var contents = httpClient.GetByteArrayAsync(value).Result;
                     streamImage = new MemoryStream(contents);
 
                     // Builds a new stream on each call, since the image source may open it more
@@ -58,7 +56,7 @@ namespace AlneDor.Helpers
                 else
                 {
 
-                    imageSource = ImageSource.FromUri(new Uri(base64Image));
+                    imageSource = ImageSource.FromUri(new Uri(value));
                 }
                 return imageSource;
             }

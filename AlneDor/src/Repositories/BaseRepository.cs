@@ -48,14 +48,14 @@ namespace AlneDor.Repositories
         /// </summary>
         public async Task<int> GetId()
         {
-            var maxId = 0;
+            var nextId = 0;
 
             var all = await GetItems();
             if (all != null && all.Any())
             {
-                maxId = all.Max(c => c.Id) + 1;
+                nextId = all.Max(c => c.Id) + 1;
             }
-            return maxId;
+            return nextId;
         }
 
         public async Task<bool> Delete(TModel entity)

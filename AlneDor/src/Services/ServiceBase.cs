@@ -30,8 +30,7 @@ namespace AlneDor.Services
 
             try
             {
-                var temp = JsonConvert.DeserializeObject<Announcements>(content);
-                items.Add(temp);
+                items.Add(JsonConvert.DeserializeObject<Announcements>(content));
             }
             catch (Exception)
             {
@@ -46,13 +45,13 @@ namespace AlneDor.Services
 
             // This parse is outside the try, so malformed JSON throws to the caller. A non-integer
             // element is skipped, and the other IDs are kept.
-            JArray token = JArray.Parse(content);
+            JArray ids = JArray.Parse(content);
 
-            foreach (JToken secretToken in token)
+            foreach (JToken id in ids)
             {
                 try
                 {
-                    items.Add(secretToken.ToObject<int>());
+                    items.Add(id.ToObject<int>());
                 }
                 catch (Exception)
                 {
@@ -68,7 +67,6 @@ namespace AlneDor.Services
             // the loop is left out and the others are kept. One such failure is a missing
             // "eventCategoryIDs".
             JObject jContent = JObject.Parse(content);
-            var eventCategories = jContent["events"];
             ObservableCollection<Event> items = new ObservableCollection<Event>();
 
             foreach (var evt in jContent["events"]["event"])
@@ -101,7 +99,6 @@ namespace AlneDor.Services
             // Same parse-outside-try rule as the events list. A category whose "eventCategoryID"
             // is absent or non-numeric is left out.
             JObject jContent = JObject.Parse(content);
-            var eventCategories = jContent["events"];
             ObservableCollection<EventCategory> items = new ObservableCollection<EventCategory>();
 
             foreach (var evt in jContent["events"]["eventCategories"])
@@ -126,7 +123,6 @@ namespace AlneDor.Services
         protected List<EventCategory> GetRegularListEventCategoriesFromJson(string content)
         {
             JObject jContent = JObject.Parse(content);
-            var eventCategories = jContent["events"];
             List<EventCategory> items = new List<EventCategory>();
 
             foreach (var evt in jContent["events"]["eventCategories"])

@@ -32,8 +32,7 @@ namespace AlneDor.Services
 
         TipsAPIService()
         {
-            string dbPath = DependencyService.Get<IFileHelper>().GetLocalFilePath("TipsSQLite.db3");
-            tipsDatabase = new TipsDatabase(dbPath);
+            tipsDatabase = new TipsDatabase(DependencyService.Get<IFileHelper>().GetLocalFilePath("TipsSQLite.db3"));
 
             // The load runs in the background, so construction never waits on the network.
             // GetFeaturedTip loads on demand if it has not finished.
@@ -114,7 +113,7 @@ namespace AlneDor.Services
 
         /// <summary>
         /// Returns null on a non-success status or on any exception, including parse failures in
-        /// GetTypeFromJson.
+        /// GetTipFromJson.
         /// </summary>
         private async Task<Tip> GetTipFromService(int id)
         {
@@ -125,7 +124,7 @@ namespace AlneDor.Services
                 if (response.IsSuccessStatusCode)
                 {
                     var content = await response.Content.ReadAsStringAsync();
-                    return GetTypeFromJson(content);
+                    return GetTipFromJson(content);
                 }
             }
             catch (Exception)
@@ -173,16 +172,15 @@ namespace AlneDor.Services
             JObject jContent = JObject.Parse(content);
 
             // LastUpdateUtc is converted to UTC. For example, 14:00 at +02:00 becomes 12:00.
-            var retVal = new TipStatus
+            return new TipStatus
             {
                 CurrentTipId = (string)jContent["CurrentTipDataID"],
                 CurrentTipDate = DateTimeOffset.Parse((string)jContent["LastUpdateUtc"]).UtcDateTime,
                 CurrentMessages = jContent["CurrentMessages"].ToObject<List<string>>()
             };
-            return retVal;
         }
 
-        private Tip GetTypeFromJson(string content)
+        private Tip GetTipFromJson(string content)
         {
             JObject jContent = JObject.Parse(content);
             var retVal = new Tip

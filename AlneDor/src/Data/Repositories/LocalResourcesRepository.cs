@@ -20,10 +20,10 @@ namespace AlneDor.Data.Repositories
         /// </summary>
         public async Task<bool> ExistInDatabase(int id)
         {
-            var i = await GetItems();
+            var items = await GetItems();
 
 
-            return i.Any((c) => c.Id == id);
+            return items.Any((c) => c.Id == id);
         }
 
           /// <summary>

@@ -28,15 +28,15 @@ namespace AlneDor.Data.Repositories
         /// </summary>
         public async Task<int> GetId()
         {
-            var maxId = 0;
+            var nextId = 0;
 
             var items = await GetItems();
 
             if (items != null && items.Any())
             {
-                maxId = items.Max(c => c.Id) + 1;
+                nextId = items.Max(c => c.Id) + 1;
             }
-            return maxId;
+            return nextId;
         }
 
     }

@@ -80,8 +80,8 @@ namespace AlneDor.Model.DAO
         {
 
             //Only one featured tip. Clear out past featured  tip.
-            var x = await database.Table<Tip>().Where(cw => cw.IsFeaturedTip == true).ToListAsync();
-            foreach (var item in x)
+            var featuredTips = await database.Table<Tip>().Where(cw => cw.IsFeaturedTip == true).ToListAsync();
+            foreach (var item in featuredTips)
             {
                 await database.DeleteAsync(item);
             }
@@ -91,8 +91,8 @@ namespace AlneDor.Model.DAO
         {
 
             //Only one featured tip.
-            var x = await database.Table<Tip>().Where(cw => cw.IsFeaturedTip == true && cw.ID != featuredTip.ID).ToListAsync();
-            foreach (var item in x)
+            var otherFeaturedTips = await database.Table<Tip>().Where(cw => cw.IsFeaturedTip == true && cw.ID != featuredTip.ID).ToListAsync();
+            foreach (var item in otherFeaturedTips)
             {
                 item.IsFeaturedTip = false;
                 await SaveItemAsync(item, "SetFeaturedTip");
@@ -112,8 +112,8 @@ namespace AlneDor.Model.DAO
         public async Task<bool> Any(string dataId)
         {
             // Matches on DataID, not on the ID used above.
-            var x = await database.Table<Tip>().FirstOrDefaultAsync(c => c.DataID == dataId);
-            return x != null;
+            var tip = await database.Table<Tip>().FirstOrDefaultAsync(c => c.DataID == dataId);
+            return tip != null;
         }
 
     }
