@@ -69,12 +69,10 @@ namespace AlneDor.ViewModels
             if (!string.IsNullOrEmpty(token))
             {
                 apiReturnValue = await GetAPIInfo(token, false, new Uri(Constants.secureAPI));
-                ResourceApi allApiforResult = await GetPodCastsInfo();
-                return GetTValue<T>(allApiforResult);
+                return GetTValue<T>(await GetPodCastsInfo());
             }
             apiReturnValue = await GetAPIInfo(token, true, new Uri(Constants.publicAPI));
-            ResourceApi allApiforResults = await GetPodCastsInfo();
-            return GetTValue<T>(allApiforResults);
+            return GetTValue<T>(await GetPodCastsInfo());
         }
 
         private T GetTValue<T>(ResourceApi result)
@@ -91,16 +89,16 @@ namespace AlneDor.ViewModels
             var announce = new ObservableCollection<Announcements>();
             // Get the ids for the announcments.
             String response = await GetAPIInfo(authService.Token, true, new Uri(Constants.AnnouncementsIdAPI));
-            List<int> ints = new List<int>(GetAnnouncementsIDList(response));
-            foreach (int id in ints)
+            List<int> ids = new List<int>(GetAnnouncementsIDList(response));
+            foreach (int id in ids)
             {
                 // For each valid Id, get the announcement and add it to the list and return it.
-                String stemp = await GetAPIInfo(authService.Token, true, new Uri(Constants.AnnouncementsDataAPI + id.ToString()));
-                ObservableCollection<Announcements> observanctements = GetAnnouncementsList(stemp);
+                String content = await GetAPIInfo(authService.Token, true, new Uri(Constants.AnnouncementsDataAPI + id.ToString()));
+                ObservableCollection<Announcements> announcements = GetAnnouncementsList(content);
 
-                if (observanctements != null)
+                if (announcements != null)
                 {                   
-                    foreach (Announcements ann in observanctements)
+                    foreach (Announcements ann in announcements)
                     {
                         announce.Add(ann);
                     }                    
@@ -171,12 +169,10 @@ namespace AlneDor.ViewModels
 
         internal ObservableCollection<Model.Event> GetEventInfo()
         {
-            var eventlist = new ObservableCollection<Model.Event>();
             return GetEventsList(apiReturnValue);
         }
         internal ObservableCollection<Model.EventCategory> GetEventCategoryInfo()
         {
-            var eventlist = new ObservableCollection<Model.EventCategory>();
             return GetEventsCategoriesList(apiReturnValue);
         }
 

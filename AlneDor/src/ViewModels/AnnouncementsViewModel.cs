@@ -52,12 +52,12 @@ namespace AlneDor.ViewModels
       }
       set
       {
-        // A non-null value opens that announcement through SelectedItem, which reads
+        // A non-null value opens that announcement through OpenSelectedCommand, which reads
         // AnnouncementsSelected, so the field must be set first.
         if (value != null)
         {
           _announcementsSelected = value;
-          SelectedItem.Execute(null);
+          OpenSelectedCommand.Execute(null);
 
         }
         // The backing field is always reset to null so the list shows no lasting selection and
@@ -91,12 +91,12 @@ namespace AlneDor.ViewModels
       }
     }
 
-    private Command selectedItem;
-    public Command SelectedItem
+    private Command openSelectedCommand;
+    public Command OpenSelectedCommand
     {
       get
       {
-        return selectedItem ?? (selectedItem
+        return openSelectedCommand ?? (openSelectedCommand
             = new Command(async () =>
             {
               // Matches by MessageId rather than by reference, because the list may hold a
@@ -188,8 +188,8 @@ namespace AlneDor.ViewModels
           // A service item not yet stored is inserted with Id set to its MessageId. An existing
           // one keeps its local Id, Read and Deleted flags, so the service never undoes a local
           // delete or read.
-          var apiResultAnnouncement = dbResultAnnouncementsList.FirstOrDefault(x => x.MessageId == item.MessageId);
-          if (apiResultAnnouncement == null)
+          var storedAnnouncement = dbResultAnnouncementsList.FirstOrDefault(x => x.MessageId == item.MessageId);
+          if (storedAnnouncement == null)
           {
             item.Id = item.MessageId;
             if (!item.SentDateUTC.HasValue)
@@ -199,15 +199,15 @@ namespace AlneDor.ViewModels
           }
           else
           {
-            item.Deleted = apiResultAnnouncement.Deleted;
-            item.Id = apiResultAnnouncement.Id;
-            item.Read = apiResultAnnouncement.Read;
+            item.Deleted = storedAnnouncement.Deleted;
+            item.Id = storedAnnouncement.Id;
+            item.Read = storedAnnouncement.Read;
             await _announcementsRepository.Update(item);
           }
 
           // Items that are new to the device are always shown. Known items are added only if they
           // are not deleted and not already in the list.
-          if ((!AnnouncementsList.Any(c => c.MessageId == item.MessageId) && (apiResultAnnouncement != null && !apiResultAnnouncement.Deleted)) || (apiResultAnnouncement == null))
+          if ((!AnnouncementsList.Any(c => c.MessageId == item.MessageId) && (storedAnnouncement != null && !storedAnnouncement.Deleted)) || (storedAnnouncement == null))
             AnnouncementsList.Add(item);
         }
       }

@@ -59,14 +59,14 @@ namespace AlneDor.ViewModels
       // result.
       Device.BeginInvokeOnMainThread(async () =>
       {
-        var sectionsFrom = await _ckeckListSectionsRepository.GetSections();
-        Items = new CustomObservableCollection<ChecklistSections>(sectionsFrom);
+        var sections = await _ckeckListSectionsRepository.GetSections();
+        Items = new CustomObservableCollection<ChecklistSections>(sections);
         OnPropertyChanged("Items");
-        sectionsFrom.ForEach(x =>
+        sections.ForEach(x =>
         {
-          var book = new Grouping<ChecklistHeading, ChecklistItems>(new ChecklistHeading() { Heading = x.title, ImageSource = x.iconSource }, x.items);
-          Checklist.Add(book);
-          this.Checklist.ReportItemChange(book);
+          var group = new Grouping<ChecklistHeading, ChecklistItems>(new ChecklistHeading() { Heading = x.title, ImageSource = x.iconSource }, x.items);
+          Checklist.Add(group);
+          this.Checklist.ReportItemChange(group);
         });
 
       });

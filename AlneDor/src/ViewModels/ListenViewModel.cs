@@ -44,15 +44,15 @@ namespace AlneDor.ViewModels
             if (args is Document podcast)
             {
               _ = DependencyService.Get<IAudioService>();
-              bool check = false;
+              bool signedIn = false;
 
               // An episode that needs sign-in is never played without a token; after a successful
               // sign-in the list is reloaded from the server and the user must tap again.
               if (podcast.fileRequiresLogin && string.IsNullOrEmpty(Token)) 
               {
-                check = await AskForLogin();
+                signedIn = await AskForLogin();
                                 
-                if (check)
+                if (signedIn)
                 {
                   await ExecuteLoadItemsCommand(true);
                 }
@@ -113,7 +113,7 @@ namespace AlneDor.ViewModels
                 _currentdocument = podcast;   
               }
 
-              if (check)
+              if (signedIn)
               {
                 await ExecuteLoadItemsCommand(false);
               }
@@ -142,9 +142,9 @@ namespace AlneDor.ViewModels
             // still looked for.
             if (podcast.fileRequiresLogin && string.IsNullOrEmpty(Token))
             {
-              var check = await AskForLogin();
+              var signedIn = await AskForLogin();
 
-              if (check)
+              if (signedIn)
               {
                 await ExecuteLoadItemsCommand(true);
                 return;
@@ -156,8 +156,8 @@ namespace AlneDor.ViewModels
             // A stored transcript path, when present, replaces the type 5 url.
             if (podcast.IsLocal)
             {
-              var podcastLocal = await localResourcesRepository.GetItems();
-              var localTranscriptPath =  podcastLocal.FirstOrDefault(c => c.Id == podcast.id)?.LocalTranscriptPath;
+              var localResources = await localResourcesRepository.GetItems();
+              var localTranscriptPath =  localResources.FirstOrDefault(c => c.Id == podcast.id)?.LocalTranscriptPath;
 
               if(!string.IsNullOrEmpty(localTranscriptPath))
               {
@@ -223,9 +223,9 @@ namespace AlneDor.ViewModels
             local = await GetDocumentsAsync("Podcast");
             if (local.Any())
             {
-              var temp = new CustomObservableCollection<Document>(local);
-              SetDocumentImage(temp, false);
-              Documents = temp;
+              var storedDocuments = new CustomObservableCollection<Document>(local);
+              SetDocumentImage(storedDocuments, false);
+              Documents = storedDocuments;
             }
             await ExecuteLoadItemsCommand(false);
           });
@@ -313,17 +313,17 @@ namespace AlneDor.ViewModels
             }
         }
 
-        private async Task DisplayTranscript(Document publication, string pathToTranscript)
+        private async Task DisplayTranscript(Document podcast, string pathToTranscript)
         {
             if (Device.RuntimePlatform == "iOS")
             {
-                var resource = await PrepareTranscriptForDisplay(publication);
+                var resource = await PrepareTranscriptForDisplay(podcast);
                 var content = DependencyService.Get<IFileHelper>().ReadLocalTextFile(resource.FilePath);
                 await _current.Navigation.PushAsync(new ResourcesListenTranscriptPage(content));
             }
             else 
             {
-                var resource = await PrepareTranscriptForDisplay(publication);
+                var resource = await PrepareTranscriptForDisplay(podcast);
 
                 var content = DependencyService.Get<IFileHelper>().ReadLocalTextFile(resource.FilePath);
                 await _current.Navigation.PushAsync(new ResourcesListenTranscriptPage(content));
@@ -369,11 +369,11 @@ namespace AlneDor.ViewModels
         {
             doc.TranscriptIsDownloading = true;
             Documents.ReportItemChange(doc);
-            var originalContent = await DownloadTranscriptOnly(doc, false);
+            var transcriptInfo = await DownloadTranscriptOnly(doc, false);
             doc.TranscriptIsDownloading = false;
             Documents.ReportItemChange(doc);
 
-            return originalContent;
+            return transcriptInfo;
         }
 	}
 }

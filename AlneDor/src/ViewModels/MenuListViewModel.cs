@@ -49,7 +49,7 @@ namespace AlneDor.ViewModels
 		{
 
 			// Ids are not in list order; Tips has 5 and sits third.
-			List<HomeMenuItem> ListMenu =
+			List<HomeMenuItem> menuItems =
 			new List<HomeMenuItem>
 			{
 				new HomeMenuItem {
@@ -89,7 +89,7 @@ namespace AlneDor.ViewModels
 				}
 			 };
 
-			MenuList = new CustomObservableCollection<HomeMenuItem>(ListMenu);
+			MenuList = new CustomObservableCollection<HomeMenuItem>(menuItems);
 		}
 
 		void SetDetailPage()

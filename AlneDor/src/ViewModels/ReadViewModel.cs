@@ -187,10 +187,10 @@ namespace AlneDor.ViewModels
                 // An empty cache leaves Docs unset until the load below fills it.
                 if (local.Any())
                 {
-                    var b = new CustomObservableCollection<Document>(local);
+                    var storedDocuments = new CustomObservableCollection<Document>(local);
 
-                    SetDocumentImage(b, false);
-                    Docs = b;
+                    SetDocumentImage(storedDocuments, false);
+                    Docs = storedDocuments;
                 }
 
                 await ExecuteLoadItemsCommand(false);
@@ -214,9 +214,9 @@ namespace AlneDor.ViewModels
                 if (!publication.IsLocal)
                     await DowloadDocument(publication);
 
-                var localItem2 = await localResourcesRepository.GetLocalResourceById(publication.id);
+                var downloadedItem = await localResourcesRepository.GetLocalResourceById(publication.id);
 
-                if (string.IsNullOrEmpty(localItem2?.LocalPath))
+                if (string.IsNullOrEmpty(downloadedItem?.LocalPath))
                 {
                     var properties = new Dictionary<string, string> {
                         { "Page", "Resources: Featured document" },
@@ -228,7 +228,7 @@ namespace AlneDor.ViewModels
                 }
 
                 // Falls back to "valor.pdf" when the stored record has no file name.
-                DependencyService.Get<IPreview>().OpenPDF(localItem2?.LocalPath, localItem2?.Filename ?? "valor.pdf");
+                DependencyService.Get<IPreview>().OpenPDF(downloadedItem?.LocalPath, downloadedItem?.Filename ?? "valor.pdf");
             }
             else
             {

@@ -284,11 +284,11 @@ namespace AlneDor.ViewModels
                 // nothing opens on iOS.
                 if (string.IsNullOrEmpty(file?.LocalPath))
                 {
-                    Dictionary<string, string> properties1 = new Dictionary<string, string>{
+                    Dictionary<string, string> properties = new Dictionary<string, string>{
                         {"Page", "Resources: Featured document"},
                         {"Trying to", "Show downloaded featured document (iOS)" }
                     };
-                    Crashes.TrackError(new Exception("Unable to display resource: null LocalPath"), properties1);
+                    Crashes.TrackError(new Exception("Unable to display resource: null LocalPath"), properties);
                     return;
                 }
                 DependencyService.Get<IPreview>().OpenPDF(file?.LocalPath, file?.Filename ?? "valor.pdf");
@@ -434,11 +434,11 @@ namespace AlneDor.ViewModels
             var outUrl = doc?.file?.FirstOrDefault(x => x.locationTypeID == (int)DocumentTypeEnum.On_Demand)?.url;
             if (outUrl == null)
             {
-                Dictionary<string, string> properties1 = new Dictionary<string, string>{
+                Dictionary<string, string> properties = new Dictionary<string, string>{
                         {"Page", "Resources: Featured document"},
                         {"Trying to", "Download featured document 1 (iOS) for QLPreviewController"  }
                     };
-                Crashes.TrackError(new Exception("Unable to download resource: null url"), properties1);
+                Crashes.TrackError(new Exception("Unable to download resource: null url"), properties);
                 return;
             }
             // The flags change only once a url exists. They are restored after both the download

@@ -76,13 +76,13 @@ namespace AlneDor.ViewModels
             }
             
 
-            ItemSaved();
+            UpdateSavedState();
         }
 
         /// <summary>
         /// Keeps the label, star image and flag in step with CurrentTip.Saved after every change.
         /// </summary>
-        void ItemSaved()
+        void UpdateSavedState()
         {
             SavedText = CurrentTip.Saved ? "Saved" : "Save";
             ImageSaved = CurrentTip.Saved ? "TipsStar" : null;
@@ -98,7 +98,7 @@ namespace AlneDor.ViewModels
                 {
                     CurrentTip.Saved = false;
                     await Database.SaveItemAsync(CurrentTip, nameof(saveTipAsync));
-                    ItemSaved();
+                    UpdateSavedState();
                     // The service keeps its own featured tip object, so its flag is set here to
                     // match, as it is on saving. Otherwise the featured view would show the old state.
                     if (CurrentTip.IsFeaturedTip)
@@ -113,7 +113,7 @@ namespace AlneDor.ViewModels
                 // The save time is recorded in UTC.
                 CurrentTip.SavedDateTime = DateTime.UtcNow;
                 await Database.SaveItemAsync(CurrentTip, nameof(saveTipAsync));
-                ItemSaved();
+                UpdateSavedState();
                 if (CurrentTip.IsFeaturedTip)
                 {
                     TipsAPIService.Instance.FeaturedTip.Saved = CurrentTip.Saved;

@@ -160,7 +160,7 @@ namespace AlneDor.ViewModels
         /// Makes the list and the store match the API by DataID, the featured tip aside. For example, local {1,2} and API
         /// {2,3} end up as {2,3}: 1 is removed and deleted, and 3 is added and saved.
         /// </summary>
-        async System.Threading.Tasks.Task MergeLocalWithApiTips(ObservableCollection<Tip> Api)
+        async System.Threading.Tasks.Task MergeLocalWithApiTips(ObservableCollection<Tip> apiTips)
         {
             // The loop runs over a copy because Tips is changed inside it.
             var localTips = Tips.ToList();
@@ -169,7 +169,7 @@ namespace AlneDor.ViewModels
             {
                 // A featured API entry does not keep a local tip. Local 5 with API 5 only as
                 // featured is deleted.
-                if (!Api.Any(c => c.DataID == tip.DataID && !c.IsFeaturedTip))
+                if (!apiTips.Any(c => c.DataID == tip.DataID && !c.IsFeaturedTip))
                 {
                     Tips.Remove(tip);
                     await Database.DeleteItemAsync(tip);
@@ -178,7 +178,7 @@ namespace AlneDor.ViewModels
 
             // The featured tip stays apart: adding it here would replace its stored row as unfeatured.
             var featuredId = (await TipsAPIService.Instance.GetFeaturedTip())?.DataID;
-            foreach (var tip in Api)
+            foreach (var tip in apiTips)
             {
                 // Checks against Tips as it grows, so a DataID repeated in the API is added only
                 // once.
@@ -196,13 +196,13 @@ namespace AlneDor.ViewModels
             // The pending id is cleared before the fetch, so each push opens its tip at most once.
             if (!string.IsNullOrEmpty(App.idPush))
             {
-                var IdPush = App.idPush;
+                var pushId = App.idPush;
                 App.idPush = null;
 
                 // An id that is not numeric is dropped, and null is returned.
-                if (int.TryParse(IdPush, out var DataID))
+                if (int.TryParse(pushId, out var dataId))
                 {
-                    return await TipsAPIService.Instance.GetTipById(DataID);
+                    return await TipsAPIService.Instance.GetTipById(dataId);
                     
                 }
             }

@@ -48,21 +48,21 @@ namespace AlneDor.ViewModels
 
             try
             {
-                Videos m;
+                Videos serverVideos;
                 // Offline, or when not pulling, the last cached server list is reused; if nothing
-                // was cached yet, m is null and the error alert is shown.
+                // was cached yet, serverVideos is null and the error alert is shown.
                 if (Connectivity.NetworkAccess == NetworkAccess.Internet && pull)
                 {
-                    m = await ApiService.GetApiInfo<Videos>(Token);
+                    serverVideos = await ApiService.GetApiInfo<Videos>(Token);
                     // The fresh list is cached so later loads without a pull can reuse it.
-                    App.FeaturedResource.videos = m;
+                    App.FeaturedResource.videos = serverVideos;
                 }
                 else
-                    m = App.FeaturedResource.videos;
+                    serverVideos = App.FeaturedResource.videos;
 
                 // Saved copies in local are merged with the server documents so offline videos
                 // still appear.
-                var list = await MergeWithServer(local, m.document);
+                var list = await MergeWithServer(local, serverVideos.document);
 
                 Videos = new CustomObservableCollection<Document>(list);
                 SetDocumentImage(Videos, true, nameof(ExecuteLoadItemsCommand));
