@@ -85,13 +85,13 @@ namespace AlneDor.Controls
         {
             // The header inherits this view's binding context, which must be a ChecklistSections
             // or the cast throws.
-            var param = (ChecklistSections)_header.BindingContext;
+            var section = (ChecklistSections)_header.BindingContext;
             if (_isExpanded)
             {
                 _content.HeightRequest = 0;
                 _content.IsVisible = false;
                 _isExpanded = false;
-                param.show = false;
+                section.show = false;
             }
             else
             {
@@ -99,12 +99,12 @@ namespace AlneDor.Controls
                 _content.HeightRequest = _content.Children.Count * 70;
                 _content.IsVisible = true;
                 _isExpanded = true;
-                param.show = true;
+                section.show = true;
             }
 
             // The section is the sender, so "SaveSection" subscribers get the section with its
             // updated show flag.
-            MessagingCenter.Send(param, "SaveSection");
+            MessagingCenter.Send(section, "SaveSection");
         } 
 
         /// <summary>

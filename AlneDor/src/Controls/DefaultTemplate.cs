@@ -46,7 +46,7 @@ namespace AlneDor.Controls
 
                     // Sends the row's ChecklistItems as the message sender; subscribers of
                     // "CheckItem" decide what happens.
-                    MessagingCenter.Send((object)((Xamarin.Forms.View)args).BindingContext, "CheckItem");
+                    MessagingCenter.Send(args.BindingContext, "CheckItem");
                     return;
                 })));
 
@@ -63,13 +63,13 @@ namespace AlneDor.Controls
 
             // Every row receives every SetIconSource message, from any sender, because the source
             // filter is null. The Id check updates only the matching row.
-            MessagingCenter.Subscribe<ChecklistItems>(this, "SetIconSource", (args) =>
+            MessagingCenter.Subscribe<ChecklistItems>(this, "SetIconSource", (changedItem) =>
             {
-                ChecklistItems me = (ChecklistItems)this.BindingContext;
+                ChecklistItems shownItem = (ChecklistItems)this.BindingContext;
 
-                if (args.Id == me?.Id)
+                if (changedItem.Id == shownItem?.Id)
                 {
-                    setImage(args);
+                    setImage(changedItem);
                 }
                 return;
 

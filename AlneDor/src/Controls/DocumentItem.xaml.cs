@@ -17,8 +17,7 @@ namespace AlneDor.Controls
 		{
 			base.OnSizeAllocated(width, height);
 
-			var Orientation = Plugin.DeviceOrientation.CrossDeviceOrientation.Current.CurrentOrientation;
-			var strOrientation = Orientation.ToString();
+			var strOrientation = Plugin.DeviceOrientation.CrossDeviceOrientation.Current.CurrentOrientation.ToString();
 
 			// Matches the orientation by its name, so any other value falls through to zero
 			// margin.

@@ -41,8 +41,7 @@ namespace AlneDor.Views
             this.Title = "Tips";
             Icon = "TabTips";
 
-            var viewModel = new TipsViewModel(this) {Navigation = this.Navigation};
-            BindingContext = viewModel;
+            BindingContext = new TipsViewModel(this) {Navigation = this.Navigation};
 
             Appearing += PageAppearing;
 
@@ -77,8 +76,8 @@ namespace AlneDor.Views
             base.OnSizeAllocated(width, height);
             // Orientation is matched by its enum name. Any other value, including portrait, resets
             // the margin to zero.
-            var isLandscape = CrossDeviceOrientation.Current.CurrentOrientation.ToString();
-            switch (isLandscape)
+            var orientation = CrossDeviceOrientation.Current.CurrentOrientation.ToString();
+            switch (orientation)
             {
                 case "LandscapeFlipped":
                     listTips.Margin = new Thickness(25, 0, 0, 0);
