@@ -87,7 +87,7 @@ namespace AlneDor.Droid.Services
 			//add the customized view to the dialog
 			alert.SetView(dlgView);
 			// create an event handler if the cancel button is pressed
-			alert.SetNegativeButton(cancel, OnItemSelect);
+			alert.SetNegativeButton(cancel, OnCancelClick);
 			// Cancel can not be done by pressing outside the dialog
 			alert.SetCancelable(false);
 			// With cancelling disabled, the only ways to close the sheet are tapping an item or
@@ -116,7 +116,7 @@ namespace AlneDor.Droid.Services
 		}
 
 		//android native actionsheet event (the cancel button, which is displayed at the bottom)
-		private void OnItemSelect(object sender, DialogClickEventArgs e)
+		private void OnCancelClick(object sender, DialogClickEventArgs e)
 		{
 			//pass back the cancel string and close the dialog
 			tcs.TrySetResult(strCancel);

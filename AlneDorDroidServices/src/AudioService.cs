@@ -18,23 +18,23 @@ namespace AlneDor.Droid.Services
     /// </summary>
     public class CompletionListener : Java.Lang.Object, MediaPlayer.IOnCompletionListener
     {
-        private AudioService _player;
+        private AudioService _audioService;
         private Audio currentItem;
         public void OnCompletion(MediaPlayer mp)
         {
-            _player.IsPlaying = false;
+            _audioService.IsPlaying = false;
             // The position is only reset when a stored item existed when playback began. A track
             // with no saved entry gets no zero-position row added.
             if (currentItem != null)
             {
-                _player.SaveListeningItem(_player.CurrentPodcastUrl,0);
+                _audioService.SaveListeningItem(_audioService.CurrentPodcastUrl,0);
             }
             MessagingCenter.Send("", "Stop");
         }
-        public CompletionListener(AudioService player,Audio item)
+        public CompletionListener(AudioService audioService,Audio item)
         {
             currentItem = item;
-            _player = player;
+            _audioService = audioService;
         }
     }
     /// <summary>
@@ -42,11 +42,11 @@ namespace AlneDor.Droid.Services
     /// </summary>
     public class Onprepared : Java.Lang.Object, MediaPlayer.IOnPreparedListener
     {
-        AudioService _player;
+        AudioService _audioService;
         Audio currentItem;
-        public Onprepared(AudioService player, Audio audio)
+        public Onprepared(AudioService audioService, Audio audio)
         {
-            _player = player;
+            _audioService = audioService;
             currentItem = audio;
         }
         public void OnPrepared(MediaPlayer mp)
@@ -55,10 +55,10 @@ namespace AlneDor.Droid.Services
             {
                 // The stored position is truncated to an int of milliseconds, the unit MediaPlayer
                 // uses for SeekTo.
-                _player._player.SeekTo((int)(currentItem.TimeListening));
+                _audioService._player.SeekTo((int)(currentItem.TimeListening));
             }
-            _player._player.Start();
-            _player.IsPlaying = true;
+            _audioService._player.Start();
+            _audioService.IsPlaying = true;
         }
     }
     public class AudioService : IAudioService

@@ -25,24 +25,22 @@ namespace AlneDor.Droid.Services
 
         async Task<AuthenticationResult> IAuthenticatorService.AuthenticateAsync()
         {
-            AuthenticationResult token = null;
-            
             var context = (Android.App.Activity)Xamarin.Forms.Forms.Context;
 
-           return await ChallengeUserAsync(token, context, this.authContext);
+           return await ChallengeUserAsync(null, context, this.authContext);
         }
 
         /// <summary>
         /// Any failure is swallowed, and the method returns null or a result without a usable
         /// token. Callers must check for this rather than expect an exception.
         /// </summary>
-        private async Task<AuthenticationResult> ChallengeUserAsync(AuthenticationResult res, Android.App.Activity view, AuthenticationContext authContext) {
+        private async Task<AuthenticationResult> ChallengeUserAsync(AuthenticationResult res, Android.App.Activity activity, AuthenticationContext authContext) {
             try
             {
                 // Cookies and the token cache are cleared first, so every call prompts the user
                 // for credentials instead of reusing an earlier sign-in.
                 await Logout();
-                res = await authContext.AcquireTokenAsync(Constants.graphResourceUri, Constants.clientId, Constants.returnUri, new PlatformParameters(view));
+                res = await authContext.AcquireTokenAsync(Constants.graphResourceUri, Constants.clientId, Constants.returnUri, new PlatformParameters(activity));
 
                 if (res != null && !string.IsNullOrWhiteSpace(res.AccessToken))
                 {

@@ -31,11 +31,11 @@ namespace AlneDor.Droid.Services
             {
                 // The active network is read on every access, so the value reflects the current
                 // state rather than a cached one.
-                var Network = this.m_Manager.ActiveNetworkInfo;
+                var network = this.m_Manager.ActiveNetworkInfo;
 
-                if (Network?.IsConnected == true)
+                if (network?.IsConnected == true)
                 {
-                    switch (Network.Type)
+                    switch (network.Type)
                     {
                         case ConnectivityType.Wifi:
                             return Connection.WiFi;

@@ -41,7 +41,7 @@ namespace AlneDor.Droid.Services
                     Java.Lang.Reflect.Field opPostNotificationValue = appOpsClass.GetDeclaredField(OP_POST_NOTIFICATION);
 
                     // The field is static, so the argument passed to GetInt is ignored.
-                    int value = (int)opPostNotificationValue.GetInt(Java.Lang.Integer.Type);
+                    int value = opPostNotificationValue.GetInt(Java.Lang.Integer.Type);
 
                     // Zero is the mode value for allowed, which is why a result of 0 means
                     // notifications are permitted.
@@ -95,8 +95,7 @@ namespace AlneDor.Droid.Services
         public bool NotificationLaunchedApp(string notificationMessage, string notificationTitle)
         {
             // Returns true only when both the title and the message are empty or null.
-            bool launchedFromMessage = string.IsNullOrEmpty(notificationTitle + notificationMessage);
-            return launchedFromMessage;
+            return string.IsNullOrEmpty(notificationTitle + notificationMessage);
         }
     }
 }
