@@ -14,7 +14,7 @@ using Xunit;
 
 namespace AlneDor.Tests
 {
-    /// <summary>Jobs 3 and 4: the TIPS page, refresh and offline, tip detail, saving tips.</summary>
+    /// <summary>The TIPS page, refresh and offline, tip detail, saving tips.</summary>
     [Collection("App")]
     public class TipsTests : IDisposable
     {
