@@ -37,7 +37,8 @@ namespace AlneDor.Tests
             var featured = await new TipsDatabase(Db).GetFeaturedTipAsync();
             Assert.Equal(new[] { "5", "7", "8", "9" }, tips.Select(t => t.DataID).Append(featured?.DataID).Where(id => id != null).Distinct().OrderBy(id => id));
             Assert.Equal(new[] { 101, 102, 103 }, (await new AnnouncementsRepository(Db).GetDbAnnouncements()).Select(a => a.MessageId).OrderBy(id => id));
-            Assert.Contains("\"videos\"", (await new FeaturedResourcesRepository(Db).GetItem()).Content);
+            // A sync still running from an earlier launch deletes the row before it saves it again.
+            AppFixture.WaitFor(() => Task.Run(() => new FeaturedResourcesRepository(Db).GetItem()).Result?.Content?.Contains("\"videos\"") == true, "the featured resources in the store");
         }
 
         [Fact]
